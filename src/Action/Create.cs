@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+namespace Action
+{
+    /// <summary>
+    /// Spawns m_prefab once after the wait. m_position is an offset from this object when
+    /// m_nowPosition is set, otherwise a world position.
+    /// </summary>
+    public class Create : ActionBase
+    {
+        private float m_timeCount = 0;
+        [SerializeField]
+        private float m_waitTime = 1;
+        [SerializeField]
+        private bool m_child;
+        [SerializeField]
+        private GameObject m_prefab;
+        [SerializeField]
+        private bool m_nowPosition;
+        [SerializeField]
+        private Vector3 m_position;
+
+        public override void Reset()
+        {
+            m_timeCount = 0;
+        }
+
+        public override bool RunAction(float deltaTime)
+        {
+            m_timeCount += deltaTime;
+
+            if (m_timeCount >= m_waitTime)
+            {
+                m_timeCount = 0;
+
+                GameObject obj;
+
+                if (m_nowPosition)
+                {
+                    obj = Instantiate(m_prefab, transform.position + m_position, Quaternion.identity) as GameObject;
+                }
+                else
+                {
+                    obj = Instantiate(m_prefab, m_position, Quaternion.identity) as GameObject;
+                }
+
+                if (m_child)
+                {
+                    // With worldPositionStays false the spawned object keeps its local values, so
+                    // the spawn position is read relative to this transform.
+                    obj.transform.SetParent(transform, false);
+                }
+
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

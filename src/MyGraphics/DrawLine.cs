@@ -1,0 +1,65 @@
+using UnityEngine;
+
+namespace MyGraphics
+{
+	/// <summary>
+	/// Single line segment mesh drawn in immediate mode each time Draw is called.
+	/// </summary>
+	public class DrawLine : DrawBase
+	{
+		private Vector3 m_position;
+		private Quaternion m_q;
+		private Mesh m_mesh;
+		private Material m_material;
+
+		public DrawLine(
+			Vector3 start,
+			Vector3 end,
+			Material material
+		)
+		{
+			m_q = Quaternion.identity;
+			m_position = Vector3.zero;
+
+			m_mesh = new Mesh();
+
+			var v = new Vector3[]
+			{
+				start,
+				end
+			};
+			var i = new int[] { 0, 1 };
+		
+			m_mesh.vertices = v;
+			m_mesh.SetIndices(i, MeshTopology.Lines, 0);
+			m_material = material;
+		}
+
+		public void Draw() {
+			Graphics.DrawMesh(m_mesh, m_position, m_q, m_material, 0);
+		}
+
+		public void SetPosition(Vector3 position) {
+			this.m_position = position;
+		}
+
+		public void SetRotation(Quaternion q) {
+			this.m_q = q;
+		}
+
+		public Mesh GetMesh() {
+			return m_mesh;
+		}
+
+		/// <summary>
+		/// Bakes the transform into the stored vertices, so repeated calls stack.
+		/// </summary>
+		public void SetTransform(Transform transform) {
+			var verts = m_mesh.vertices;
+			for (int i = 0; i < verts.Length; ++i) {
+				verts[i] = transform.TransformPoint(verts[i]);
+			}
+			m_mesh.vertices = verts;
+		}
+	}
+}
