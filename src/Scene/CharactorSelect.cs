@@ -1,4 +1,3 @@
-using Rays;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

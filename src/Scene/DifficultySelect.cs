@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rays;
 
 namespace Scene
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using Rays;
 
 namespace Scene
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rays;
 using UnityEngine.UI;
 using GameData;
 
@@ -93,10 +92,10 @@ namespace Scene
             {
                 // The save-wide AllClear flag is set regardless of character or weapon, and it
                 // unlocks the ending track in the music room.
-                gameManager.saveData.EnableSaveDataFlags (SaveData.SaveDataFlags.AllClear);
+                gameManager.saveData.EnableSaveDataFlags (GameData.SaveData.SaveDataFlags.AllClear);
                 if (!gameManager.continueFlag)
                 {
-                    gameManager.saveData.EnableSaveDataFlags (SaveData.SaveDataFlags.NoContinue);
+                    gameManager.saveData.EnableSaveDataFlags (GameData.SaveData.SaveDataFlags.NoContinue);
                 }
 
                 switch (gameManager.weapon)

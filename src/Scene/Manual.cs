@@ -1,4 +1,3 @@
-using Rays;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -75,7 +75,7 @@ namespace Shot
 							Destroy( effect, 1 );
 						}
 
-						( bullet.gameObject ).DestroyEx();
+						DestroyEx( bullet.gameObject );
 					}
 				}
 

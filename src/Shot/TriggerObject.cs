@@ -128,7 +128,7 @@ namespace Shot
 					if( m_destroyObject[ m_difficulty ] )
 					{
 						m_triggerEnable = false;
-						gameObject.DestroyEx();
+						DestroyEx(gameObject);
 						return;
 					}
 					
