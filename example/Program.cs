@@ -9,28 +9,11 @@ using UnityEngine.UI;
 
 Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "shooter-data");
 
-// Sets a serialized field as the inspector would.
-static void Set(object target, string field, object value)
-{
-    target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-}
-
-Host.RegisterScene("First", () =>
-{
-    new GameObject("SceneManager").AddComponent<SceneManager>();
-    new GameObject("TimeManager").AddComponent<Manager.TimeManager>();
-    var sound = new GameObject("SoundPlayer");
-    var player = sound.AddComponent<SoundPlayer>();
-    Set(player, "m_AudioBGM", sound.AddComponent<AudioSource>());
-    Set(player, "m_AudioSE", sound.AddComponent<AudioSource>());
-    Set(player, "m_bgm", new[] { new SoundPlayer.AudioInfo { m_accessName = "TitleBGM", m_audioClip = new AudioClip { name = "TitleBGM" } } });
-    Set(player, "m_se", new[] { new SoundPlayer.AudioInfo { m_accessName = "DecisionSE", m_audioClip = new AudioClip { name = "DecisionSE" } } });
-    new GameObject("First").AddComponent<Scene.First>();
-});
+FirstScene.Register();
 Host.RegisterScene("TitleMenu", () =>
 {
     var extra = new GameObject("ExtraButton").AddComponent<Button>();
-    Set(new GameObject("TitleMenu").AddComponent<Scene.TitleMenu>(), "m_extraButton", extra);
+    FirstScene.Set(new GameObject("TitleMenu").AddComponent<Scene.TitleMenu>(), "m_extraButton", extra);
 });
 
 Host.LoadScene("First");
@@ -47,3 +30,34 @@ Console.WriteLine("scene:  " + UnityEngine.SceneManagement.SceneManager.GetActiv
 Console.WriteLine("bgm:    " + (bgm.isPlaying ? bgm.clip.name : "(none)") + " at volume " + bgm.volume);
 Console.WriteLine("extra:  " + (extraButton.interactable ? "enabled" : "disabled"));
 Console.WriteLine("config: " + config + (File.Exists(config) ? "" : " (missing)"));
+
+/// <summary>Scene "First" as its scene file holds it: the boot screen and the managers kept across scenes.</summary>
+public static class FirstScene
+{
+    /// <summary>Sets a serialized field as the inspector would.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    public static SoundPlayer.AudioInfo[] Clips(params string[] names)
+    {
+        return Array.ConvertAll(names, n => new SoundPlayer.AudioInfo { m_accessName = n, m_audioClip = new AudioClip { name = n } });
+    }
+
+    public static void Register()
+    {
+        Host.RegisterScene("First", () =>
+        {
+            new GameObject("SceneManager").AddComponent<SceneManager>();
+            new GameObject("TimeManager").AddComponent<Manager.TimeManager>();
+            var sound = new GameObject("SoundPlayer");
+            var player = sound.AddComponent<SoundPlayer>();
+            Set(player, "m_AudioBGM", sound.AddComponent<AudioSource>());
+            Set(player, "m_AudioSE", sound.AddComponent<AudioSource>());
+            Set(player, "m_bgm", Clips("TitleBGM"));
+            Set(player, "m_se", Clips("DecisionSE", "CancelSE"));
+            new GameObject("First").AddComponent<Scene.First>();
+        });
+    }
+}

@@ -75,32 +75,10 @@ namespace Game.Tests
             Host.Step();
         }
 
-        /// <summary>Scene "First": the boot screen with the managers kept across scenes.</summary>
-        protected static void RegisterFirst()
-        {
-            Host.RegisterScene("First", () =>
-            {
-                new GameObject("SceneManager").AddComponent<SceneManager>();
-                new GameObject("TimeManager").AddComponent<Manager.TimeManager>();
-                var sound = new GameObject("SoundPlayer");
-                var player = sound.AddComponent<SoundPlayer>();
-                Set(player, "m_AudioBGM", sound.AddComponent<AudioSource>());
-                Set(player, "m_AudioSE", sound.AddComponent<AudioSource>());
-                Set(player, "m_bgm", Clips("TitleBGM"));
-                Set(player, "m_se", Clips("DecisionSE", "CancelSE"));
-                new GameObject("First").AddComponent<Scene.First>();
-            });
-        }
-
-        protected static SoundPlayer.AudioInfo[] Clips(params string[] names)
-        {
-            return Array.ConvertAll(names, n => new SoundPlayer.AudioInfo { m_accessName = n, m_audioClip = new AudioClip { name = n } });
-        }
-
         /// <summary>Boots into scene "First" and runs its first frame.</summary>
         protected static void Boot()
         {
-            RegisterFirst();
+            FirstScene.Register();
             Host.LoadScene("First");
             Host.Step();
         }
