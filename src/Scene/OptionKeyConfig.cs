@@ -73,9 +73,9 @@ namespace Scene
                 } else if( Input.GetKeyDown( KeyCode.RightAlt ) ) {
                     str = "right alt";
                 } else if( Input.GetKeyDown( KeyCode.LeftControl ) ) {
-                    str = "left control";
+                    str = "left ctrl";
                 } else if( Input.GetKeyDown( KeyCode.RightControl ) ) {
-                    str = "right control";
+                    str = "right ctrl";
                 } else if( Input.GetKeyDown( KeyCode.Space ) ) {
                     str = "space";
                 } else if( Input.GetKeyDown( KeyCode.Escape ) ) {
