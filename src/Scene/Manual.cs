@@ -36,6 +36,7 @@ namespace Scene
         void Update ()
         {
             // Button 2 acts as cancel, in addition to the on-screen return button.
+            Singleton<MyInput>.Instance.Update ();
             if (Singleton<MyInput>.Instance.GetButton2Down ())
             {
                 OnReturnButton ();

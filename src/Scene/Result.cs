@@ -56,6 +56,7 @@ namespace Scene {
         
         // Update is called once per frame
         private void Update() {
+			Singleton<MyInput>.Instance.Update();
 			if( Singleton<MyInput>.Instance.GetButton2Down() ) {
 				OnReturnButton();
 			}
