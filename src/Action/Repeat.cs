@@ -4,7 +4,7 @@ using System;
 namespace Action
 {
     /// <summary>
-    /// Runs the child action again each time it ends, until the count of restarts reaches m_count.
+    /// Runs the child action again each time it ends, until it has run m_count times.
     /// </summary>
     public class Repeat : ActionBase
     {
@@ -28,11 +28,9 @@ namespace Action
             bool ret = m_action.RunAction(deltaTime);
             if (!ret)
             {
-                // With m_count 1 the child runs twice, because the count is checked before it is
-                // raised.
+                m_repeatCount++;
                 if (m_repeatCount < m_count)
                 {
-                    m_repeatCount++;
                     m_action.Reset();
                 }
                 else

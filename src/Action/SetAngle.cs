@@ -4,7 +4,7 @@ using System;
 namespace Action
 {
     /// <summary>
-    /// After m_waitTime has passed, sets the world rotation and then waits again; it never ends.
+    /// After m_waitTime has passed, sets the world rotation once and ends.
     /// </summary>
     public class SetAngle : ActionBase
     {
@@ -37,11 +37,11 @@ namespace Action
         public override bool RunAction(float deltaTime)
         {
             m_timeCount += deltaTime;
-            // With a wait of 0 the rotation is set on every frame.
             if (m_timeCount >= m_waitTime)
             {
                 m_timeCount = 0;
                 m_transform.rotation = Quaternion.Euler(m_euler);
+                return false;
             }
             return true;
         }
