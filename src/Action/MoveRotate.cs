@@ -53,15 +53,14 @@ namespace Action
             }
 
             m_centerPos = m_target.position;
-            // The start angle is in degrees; Reset sets the angle back to 0 rather than to this
-            // value.
+            // The start angle is in degrees.
             m_rotate = m_startAngle * Mathf.Deg2Rad;
         }
 
         public override void Reset()
         {
             m_timeCount = 0;
-            m_rotate = 0;
+            m_rotate = m_startAngle * Mathf.Deg2Rad;
  
             m_centerPos = m_target.position;
         }
