@@ -272,7 +272,11 @@ namespace UnityEngine
                 if (s_builders.TryGetValue(name, out var build)) build();
             }
             finally { s_building--; }
-            foreach (var go in s_objects.GetRange(first, s_objects.Count - first).ToArray())
+            var built = s_objects.GetRange(first, s_objects.Count - first);
+            foreach (var go in built)
+                foreach (var c in go.m_components)
+                    if (c is MonoBehaviour) Cloner.FillNulls(c);
+            foreach (var go in built)
                 AwakeTree(go);
         }
 
@@ -294,6 +298,7 @@ namespace UnityEngine
             frameTime = 1f / 60f;
             Time.Reset();
             Input.Reset();
+            Graphics.drawn.Clear();
         }
     }
 }

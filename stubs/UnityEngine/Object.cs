@@ -256,7 +256,10 @@ namespace UnityEngine
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
             {
                 if (pair.Key is Component src && !(src is Transform))
+                {
                     CopyFields(src, pair.Value, src.GetType(), map);
+                    FillNulls(pair.Value);
+                }
             }
             dstRoot.name = srcRoot.name + "(Clone)";
             dstRoot.transform.position = place ? position : srcRoot.transform.position;
@@ -295,16 +298,44 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
-        static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
             for (var t = type; t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(f)) yield return f;
+        }
+
+        // As a loaded scene or prefab gives them: a serialized string, array, list or [Serializable]
+        // class that holds nothing is empty, never null.
+        internal static void FillNulls(object target, int depth = 0)
+        {
+            if (depth > 8) return;
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                var value = f.GetValue(target);
+                var ft = f.FieldType;
+                if (value == null)
                 {
-                    if (!IsSerialized(f)) continue;
-                    object value;
-                    if (CloneValue(f.GetValue(src), f.FieldType, map, 0, out value)) f.SetValue(dst, value);
+                    if (ft == typeof(string)) value = "";
+                    else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && (ft.Attributes & TypeAttributes.Serializable) != 0
+                             && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) value = Activator.CreateInstance(ft);
+                    else continue;
+                    f.SetValue(target, value);
                 }
+                if (!ft.IsValueType && !(value is Object) && !(value is string) && (value.GetType().Attributes & TypeAttributes.Serializable) != 0
+                    && !(value is System.Collections.IEnumerable)) FillNulls(value, depth + 1);
+            }
+        }
+
+        static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
+        {
+            foreach (var f in SerializedFields(type))
+            {
+                object value;
+                if (CloneValue(f.GetValue(src), f.FieldType, map, 0, out value)) f.SetValue(dst, value);
             }
         }
 
