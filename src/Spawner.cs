@@ -42,9 +42,9 @@ public class Spawner : MonoBehaviourEx
             if (m_delayCount >= m_delay)
             {
                 //最後まで来たとき
-                if (m_autoDestroy && m_count >= m_prefabs.Length)
+                if (m_count >= m_prefabs.Length)
                 {
-                    DestroyEx(this.gameObject);
+                    if (m_autoDestroy) DestroyEx(this.gameObject);
                     return;
                 }
 
@@ -54,8 +54,6 @@ public class Spawner : MonoBehaviourEx
                     SingletonMonoBehaviour<SoundPlayer>.Instance.playSE(m_soundEffectName);
                 }
 
-                // The sound is played before the delay is reset, so a spawner with no prefabs left
-                // still plays it.
                 m_delayCount = 0;
 
                 Vector3 pos = this.transform.position;
