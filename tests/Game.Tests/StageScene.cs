@@ -242,7 +242,7 @@ namespace Game.Tests
                     "m_dynamicSpaceTopObject", Ui("DynamicSpaceTop", ui), "m_movePadObject", Ui("MovePadSpace", ui),
                     "m_buttonsObject", Ui("Buttons", ui), "m_screenTouchPadObject", touch,
                     "m_autoShotButton", Ui("AutoShot", ui).AddComponent<Toggle>(), "m_controllerObject", Ui("Controller", ui),
-                    "m_replayUIObject", Ui("ReplayUI", ui), "m_lifeGagePrefab", gage, "m_bossMarkerPrefab", marker);
+                    "m_replayUIObject", Ui("ReplayUI", ui), "m_lifeGagePrefab", gage, "m_bossMarkerPrefab", marker, "m_stage", stage);
 
                 var yesNo = Ui("YesNoDialog", null, true);
                 Add<YesNoDialog>(yesNo, "m_captionText", Label("Caption", yesNo, true), "m_messageText", Label("Message", yesNo, true));

@@ -80,8 +80,9 @@ namespace Game.Tests
         public void TickReleasesEnemiesOnTheTimelineMovesThemAndTestsTheLayers()
         {
             StageScene.Boot();
-            StageScene.Register(s => Stages(s)[0] = StageScene.StagePrefab("Timeline",
-                StageScene.Spawner(0.5f, 0.25f, false, StageScene.Enemy(100), StageScene.Enemy(100))));
+            var spawner = StageScene.Spawner(0.5f, 0.25f, false, StageScene.Enemy(100), StageScene.Enemy(100));
+            Set(spawner, "m_positionShift", new Vector2(0.5f, 0));
+            StageScene.Register(s => Stages(s)[0] = StageScene.StagePrefab("Timeline", spawner));
             Host.LoadScene("Stage");
             var enemies = EnemyManager.Instance.enemyList;
 
@@ -99,6 +100,26 @@ namespace Game.Tests
             Assert.True(first.life < 100);
             StageScene.StepUntil(() => gm.spawnTimer >= 1.02f);
             Assert.Equal(2, enemies.Count);
+            Assert.Equal(0.5f, enemies[1].position.x, 3);
+        }
+
+        [Fact]
+        public void AMidBossHoldsTheTimelineUntilItDiesWithoutTalk()
+        {
+            StageScene.Boot();
+            StageScene.Register(s => Stages(s)[0] = StageScene.StagePrefab("MidBoss",
+                StageScene.Spawner(0.2f, 0.02f, true, StageScene.Boss(false, 30)), StageScene.Spawner(1, 0.02f, false, StageScene.Enemy())));
+            Host.LoadScene("Stage");
+
+            StageScene.StepUntil(() => gm.bossFlag);
+            float held = gm.spawnTimer;
+            Step(30);
+            Assert.Equal(held, gm.spawnTimer);
+            Assert.False(gm.isTalk);
+            StageScene.StepUntil(() => !gm.bossFlag);
+            StageScene.StepUntil(() => EnemyManager.Instance.enemyList.Exists(e => e is Enemy));
+            Assert.Equal(0, gm.nowStageIndex);
+            Assert.Equal("Stage1BGM", Bgm);
         }
 
         [Fact]
@@ -180,8 +201,11 @@ namespace Game.Tests
             Assert.True(StageScene.background.m_stageObjects[1].activeSelf);
             Assert.True(Find<Animator>().GetBool("BlackIn"));
 
-            StageScene.PlayThroughBoss();
-            StepUntilScene("StaffRoll");
+            Assert.Empty(Logs(LogType.Exception, () =>
+            {
+                StageScene.PlayThroughBoss();
+                StepUntilScene("StaffRoll");
+            }));
             Assert.True(gm.gameClear);
             Assert.False(gm.nowDifficultyStageData.GetStageFlags(Stage.Stage3_Arrival));
         }
@@ -202,6 +226,12 @@ namespace Game.Tests
             StageScene.PlayThroughBoss();
             StepUntilScene("GameOver");
             Assert.Equal(2, gm.nowStageIndex);
+
+            gm.practiceBossFlag = false;
+            Host.LoadScene("Stage");
+            Step();
+            Assert.False(gm.bossFlag);
+            Assert.Equal("Stage3(Clone)", Get<GameObject>(StageScene.stage, "m_nowStageObject").name);
 
             gm.practiceFlag = false;
             gm.extraFlag = true;
