@@ -16,6 +16,8 @@ namespace Game.Tests
 
         static GameObject[] Stages(Scene.Stage stage) { return Get<GameObject[]>(stage, "m_stage_Prefabs"); }
 
+        static T Set<T>(T target, string field, object value) { return StageScene.Set(target, field, value); }
+
         static string TalkLine(string field = "m_talk") { return Get<Text>(Talk.Instance, field).text; }
 
         // Logs of the given type while the action runs.
@@ -151,8 +153,6 @@ namespace Game.Tests
             Assert.Contains(steps, d => Mathf.Abs(d - 0.0083f) < 1e-4f);
             Assert.True(Mathf.Abs(steps[0] - 0.0166f) < 1e-4f && Mathf.Abs(steps[29] - 0.0166f) < 1e-4f);
         }
-
-        static T Set<T>(T target, string field, object value) { return StageScene.Set(target, field, value); }
 
         [Fact]
         public void SpawnerWithoutAutoDestroyStopsAfterItsLastPrefab()
