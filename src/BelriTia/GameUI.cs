@@ -107,9 +107,9 @@ public class GameUI : SingletonMonoBehaviourEx<GameUI> {
 		}
 		// ボタン反転フラグが立っていたら入れ替える
 		if(m_gameMgr.configData.GetFlags(ConfigData.ConfigFlags.ButtonReverse)) {
-			// This swaps the pads and also flips the ButtonReverse flag, so the stored flag no
-			// longer matches the layout after Start.
+			// OnLeftRightButton also flips the flag, so it is set again to match the swapped layout.
 			OnLeftRightButton();
+			m_gameMgr.configData.EnableFlags(ConfigData.ConfigFlags.ButtonReverse);
 		}
 
 		m_transform = GetComponent<RectTransform> ();
