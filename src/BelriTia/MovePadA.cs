@@ -15,6 +15,8 @@ namespace BelriTia {
 		public override void OnPointerUp (BaseEventData e)
 		{
 			base.OnPointerUp (e);
+			// Another pointer's release leaves the held pad as it is.
+			if (isTouch) return;
 			m_angle = 0.0f;
 			m_dir.Set (0.0f, 0.0f);
 		}
