@@ -64,7 +64,7 @@ namespace Item
 				}
 
 				// Once set, homing is never cleared, so the item keeps following the player.
-				if(m_playerTrans.position.y > 1.77f)
+				if(m_playerTrans != null && m_playerTrans.position.y > 1.77f)
 				{
 					m_homing = true; //あたり判定以上に行ったらすべてのアイテムが吸い寄せられる
 				}
