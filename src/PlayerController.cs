@@ -633,6 +633,7 @@ public class PlayerController : MonoBehaviourEx
             m_bomb = 2.0f;
 
             DisableFlags(PlayerFlags.Damage);
+            m_damageBombTimeCount = 0.0f;
 
             TouchPad touchPad = m_gameMgr.screenTouchPad;
             touchPad.Reset();
