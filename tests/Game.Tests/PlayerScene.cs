@@ -114,8 +114,6 @@ namespace Game.Tests
                 Set(spawner, "m_MarisaPrefab", Player("Marisa", typeof(MarisaWeaponA), Bomb(typeof(MasterSperk), "m_posOffset", new Vector3(0, 2, 0))));
                 Set(spawner, "m_SatoriPrefab", Player("Satori", typeof(SatoriWeaponA), Bomb(typeof(BrainFingerPrint))));
                 Set(spawner, "m_TamaPrefab", Player("Tama", tamaWeapon, Bomb(typeof(MobBombA), "m_speed", 3f)));
-                var pad = Get<GameObject>(UnityEngine.Object.FindObjectOfType(typeof(BelriTia.MovePadCreater)), "m_movePadBPrefab");
-                Set(pad.GetComponent<BelriTia.MovePadB>(), "m_imageObject", StageScene.Ui("Arrow", pad, true));
             });
         }
 

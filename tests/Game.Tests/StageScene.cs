@@ -269,7 +269,8 @@ namespace Game.Tests
         static GameObject Pad<T>() where T : MovePad
         {
             var go = Ui(typeof(T).Name, null, true);
-            go.AddComponent<T>();
+            var pad = go.AddComponent<T>();
+            if (pad is MovePadB) Set(pad, "m_imageObject", Ui("Arrow", go, true));
             return go;
         }
 

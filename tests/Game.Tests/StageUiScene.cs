@@ -1,5 +1,5 @@
-// The stage of StageScene with what the in-stage interface tests need on top: move pad B with the
-// arrow image its prefab holds, a hidden MyDialogBox on the canvas, and a practice boss (no talk)
+// The stage of StageScene with what the in-stage interface tests need on top: a hidden MyDialogBox
+// on the canvas, and a practice boss (no talk)
 // of the spell lives given. Load turns auto-shot off (as its toggle would), so nothing scores or
 // hurts the boss unasked.
 using System;
@@ -21,9 +21,6 @@ namespace Game.Tests
             GameManager.Instance.autoShot = false;
             StageScene.Register(stage =>
             {
-                var padB = StageScene.Ui("MovePadB", null, true);
-                StageScene.Set(padB.AddComponent<MovePadB>(), "m_imageObject", StageScene.Ui("Arrow", padB, true));
-                ((MovePadCreater)UnityEngine.Object.FindObjectOfType(typeof(MovePadCreater))).m_movePadBPrefab = padB;
                 var box = StageScene.Ui("MyDialogBox", ((DialogCreater)UnityEngine.Object.FindObjectOfType(typeof(DialogCreater))).transform.parent.gameObject);
                 dialogBox = StageScene.Set(box.AddComponent<MyDialogBox>(), "m_message", StageScene.Ui("Message", box).AddComponent<Text>());
                 box.SetActive(false);
