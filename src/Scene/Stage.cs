@@ -604,7 +604,7 @@ namespace Scene {
                     m_sceneMgr.FadeChangeScene("GameOver", Singleton<GameManager>.Instance.fadeTime, 1.0f);
                     return;
                 }
-                if ( m_gameMgr.practiceFlag ) {
+                if ( m_gameMgr.practiceFlag || ( m_gameMgr.replayFlag && m_replayRecorder.isPractice ) ) {
                     //  練習なら強制ゲームオーバー
                     m_sceneMgr.FadeChangeScene("GameOver", Singleton<GameManager>.Instance.fadeTime, 1.0f);
                     return;
