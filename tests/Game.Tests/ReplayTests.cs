@@ -244,6 +244,39 @@ namespace Game.Tests
             Assert.False(gm.nowDifficultyStageData.GetStageFlags(GameData.StageData.StageFlags.Stage3_Arrival));
         }
 
+        // With one life and auto-shot off the player stands in a tough enemy's path and dies: live play
+        // offers the continue menu, the replay of it dies on its last frame and goes to GameOver.
+        [Fact]
+        public void AReplayThatLosesItsLastLifeGoesToGameOverWithoutTheContinueMenu()
+        {
+            ReplayScene.Boot();
+            StageScene.Register(s =>
+            {
+                StageScene.Set(Find<PlayerSpawner>(), "m_life", 1);
+                ReplayScene.Get<GameObject[]>(s, "m_stage_Prefabs")[0] = StageScene.StagePrefab("Rammer", StageScene.Spawner(0.1f, 0.1f, false, StageScene.Enemy(100000)));
+            });
+            gm.autoShot = false;
+            Record(0, "D", () =>
+            {
+                Input.SetAxisRaw("Vertical", 1);
+                StageScene.StepUntil(() => gm.playerTransform.position.y > 0.4f);
+                Input.SetAxisRaw("Vertical", 0);
+                StageScene.StepUntil(() => gm.gameOverFlag);
+                Find<GameOverMenu>().OnBackToTitleButtonDown();
+                Find<YesNoDialog>().OnYesButton();
+            });
+            var replay = OpenFromTitle();
+            replay.OnButton(0);
+            ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").OnStageSelectButton(0);
+            StepUntilScene("Stage");
+            StageScene.StepUntil(() => gm.gameOverFlag);
+            Assert.Equal(0f, gm.player.life);
+            Assert.Equal(recorder.replayData.frameDataList.Count, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Null(Find<GameOverMenu>());
+            Assert.False(gm.isPose);
+            Settle("GameOver");
+        }
+
         [Fact]
         public void UnreadableFilesListAsEmptyAndDoNotPlay()
         {
