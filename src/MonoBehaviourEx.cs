@@ -37,12 +37,7 @@ public class MonoBehaviourEx : MonoBehaviour {
     int max = my_tr.childCount;
 	
     for(int i = 0; i < max;++i){
-      co = my_tr.GetChild(i).gameObject.GetComponents<MonoBehaviourEx>();
-      if(co != null){
-        for(int k = 0;k < co.Length;++k){
-          _OnDestroyEx_Call(co[k].gameObject);
-        }
-      }
+      _OnDestroyEx_Call(my_tr.GetChild(i).gameObject);
     }
 
     co = obj.GetComponents<MonoBehaviourEx>();

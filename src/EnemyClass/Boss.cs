@@ -271,6 +271,7 @@ public class Boss : EnemyBase
 
 	protected override void OnDestroyEx()
 	{
+		base.OnDestroyEx();
 		if(m_deathEffectPrefab != null) {
 			var obj = Instantiate(m_deathEffectPrefab, transform.position, Quaternion.identity) as GameObject;
 			Destroy(obj, m_deathEffectLifeTime);

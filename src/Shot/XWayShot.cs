@@ -28,6 +28,7 @@ namespace Shot
 		private DifficultyParamsFloat m_maxAddRange;
 		protected override void Awake()
 		{
+			base.Awake();
 			m_shotCountBackup = m_shotCount[m_difficulty];
 			m_rangeBackup = m_range[m_difficulty];
 			m_nowShotCount = m_shotCount[m_difficulty];
