@@ -64,10 +64,8 @@ using UnityEngine;
                             // the mirrored direction.
                             changeBul.Reflect(m_dirX, m_dirY, false);
                             if (m_changeSpeedEnable) {
-                                // The speed is indexed by the difficulty enum's integer value, so
-                                // DifficultyParamsFloat must have an entry for every difficulty,
-                                // including Extra.
-                                changeBul.speed = m_changeSpeed[(int)m_gameMgr.difficulty];
+                                // Extra reads the last slot (3), as ShotObject does.
+                                changeBul.speed = m_changeSpeed[m_gameMgr.difficulty == GameManager.DifficultyMode.Extra ? 3 : (int)m_gameMgr.difficulty];
                             }
                             else {
                                 changeBul.speed = bul.speed;

@@ -17,7 +17,7 @@ namespace Shot {
 
         private void Awake() {
             m_gameMgr = Singleton<GameManager>.Instance;
-            m_difficulty = (int)m_gameMgr.difficulty;
+            m_difficulty = m_gameMgr.difficulty == GameManager.DifficultyMode.Extra ? 3 : (int)m_gameMgr.difficulty;
         }
 
         //Hit

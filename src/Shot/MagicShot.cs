@@ -30,6 +30,7 @@ namespace Shot
 			Bullet bullet = base.CreateBullet( prefab, position, angle );
 			// Every bullet fired is tracked so the change step can replace it; the list is emptied
 			// after each change.
+			bullet.onRemoveCallback += BulletRemoveCallback;
 			m_bulletList.Add( bullet );
 			return bullet;
 		}
