@@ -10,6 +10,7 @@ namespace Shot
 		private int m_shotCount;
 		private float m_rapidRotate;
 		private float m_timeCount;
+		private float m_randAng;
 		[SerializeField]
 		private int m_seedOffset;
 		private MyRandom m_random = new MyRandom();
@@ -35,21 +36,19 @@ namespace Shot
 		}
 		protected override bool Fire(float deltaTime)
 		{
-			// This is nonzero only on the call that starts a burst, so only shots fired on that
-			// same call get the random offset.
-			float num = 0f;
+			// Drawn on the call that starts a burst and kept for every shot of the burst.
 			if (m_oneTime)
 			{
 				m_oneTime = false;
 				m_soundPlayer.playSE(m_firstOnlyShotSEName);
-				num = m_random.GetFloat(m_minRange[m_difficulty], m_maxRange[m_difficulty]);
+				m_randAng = m_random.GetFloat(m_minRange[m_difficulty], m_maxRange[m_difficulty]);
 			}
 			m_timeCount += deltaTime;
 			if (m_timeCount >= m_rapidDelay[m_difficulty])
 			{
 				m_timeCount = 0f;
 				m_soundPlayer.playSE(m_shotSEName);
-				m_shot.Fire(m_transform.position, m_shotAngle[m_difficulty] + m_rapidRotate + m_rotate + num);
+				m_shot.Fire(m_transform.position, m_shotAngle[m_difficulty] + m_rapidRotate + m_rotate + m_randAng);
 				m_rapidRotate += m_rapidAngleShift[m_difficulty];
 				if (m_rapidRotate >= 360f || m_rapidRotate <= -360f)
 				{

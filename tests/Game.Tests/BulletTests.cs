@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using CollisionDetection;
+using EnemyClass;
+using Shot;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.EnemyScene;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Triggers, shots, bullets, areas and collision run by the stage's tick (fixed step 0.0166 s)
+    /// in scene "Stage" with an empty timeline.
+    /// </summary>
+    public class BulletTests : EngineTest
+    {
+        static ShotObject NamedShot(string name)
+        {
+            var bullet = Bullet<Bullet>();
+            bullet.name = "B_" + name;
+            return Spawn(Shot<ShotObject>(bullet, "m_bulletSpeed", F(0)).gameObject, 0, 0).GetComponent<ShotObject>();
+        }
+
+        static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
+        {
+            Assert.True(Vector2.Distance(expected, actual) <= within, "expected " + expected + ", got " + actual);
+        }
+
+        [Fact]
+        public void TriggersFireAtTheirDelaysAndAnglesReadingTheLastSlotOnExtra()
+        {
+            Load(GameManager.DifficultyMode.Extra);
+            var target = new GameObject("Target") { tag = "Finish" };
+            target.transform.position = new Vector3(1, 3, 0);
+            var parent = Spawn(Bullet<Bullet>("EBullet", "m_speed", 0f), -1, 3).GetComponent<Bullet>();
+            parent.shotAngle = 90;
+            var seq = new[] { NamedShot("SeqA"), NamedShot("SeqB") };
+            var rapid = new object[] { "m_rapidCount", I(3, 3, 3, 3), "m_rapidDelay", F(0.05f) };
+            var wave = new object[] { "m_waveAngle", F(10), "m_waveSpeed", F(0.5f) };
+            var screw = new object[] { "m_screwSpeed", F(90), "m_screwRad", F(0.5f) };
+            Trigger<TriggerObject>(-2, 3, "m_firstWaitTime", F(0.2f), "m_angleShift", F(5));
+            Trigger<TriggerBullet>(-1, 3, "m_parentBullet", parent);
+            Trigger<TriggerRandomAngle>(0, 3, "m_maxRange", F(0, 0, 0, 10), "m_minRange", F(0, 0, 0, -10));
+            Trigger<TriggerRandomPosition>(1, 3, "m_rangeX", F(0, 0, 0, 0.5f), "m_rangeY", F(0, 0, 0, 0.5f));
+            Trigger<TriggerRapid>(2, 3, rapid.Concat(new object[] { "m_rapidAngleShift", F(1, 2, 3, 4), "m_speedLag", F(0, 0, 0, 1) }).ToArray());
+            Trigger<TriggerRapidRandomAngle>(-2, 2, rapid.Concat(new object[] { "m_maxRange", F(0, 0, 0, 10), "m_minRange", F(0, 0, 0, -10) }).ToArray());
+            Trigger<TriggerRapidRandomPosition>(-1, 2, rapid.Concat(new object[] { "m_rangeX", F(0.5f), "m_rangeY", F(0.5f), "m_randomAngle", I(0, 0, 0, 10) }).ToArray());
+            Trigger<TriggerRapidSequence>(0, 2, rapid.Concat(new object[] { "m_shotObjects", seq, "m_sequenceType", TriggerRapidSequence.SequenceType.Type2 }).ToArray());
+            Trigger<TriggerRapidTarget>(1, 2, rapid.Concat(new object[] { "m_targetTag", "Finish" }).ToArray());
+            Trigger<TriggerRapidWave>(2, 2, rapid.Concat(wave).ToArray());
+            Trigger<TriggerScrew>(-2, 1, screw);
+            Trigger<TriggerScrewEx>(-1, 1, screw.Concat(new object[] { "m_addRad", F(1), "m_maxRad", F(2) }).ToArray());
+            Trigger<Byakuren_Trigger_No01>(0, 1, screw.Concat(new object[] { "m_changeTime", 0.5f, "m_changeDelay", 0.1f }).ToArray());
+            Trigger<TriggerSequence>(1, 1, "m_shotObjects", seq);
+            Trigger<TriggerStaticPosition>(2, 1, "m_shotPosition", new Vector2(3, 3), "m_XSync", true);
+            Trigger<TriggerTarget>(-2, 0);
+            Trigger<TriggerTargetFront>(-1, 0, "m_offset", new Vector2(0, 0.5f));
+            Trigger<TriggerTargetPosition>(0, 0, "m_targetTag", "Finish");
+            Trigger<TriggerWave>(1, 0, wave);
+            Trigger<TriggerPerfectFreeze>(2, 0, "m_rapidCount", F(3), "m_rapidDelay", F(0.05f), "m_freezeTime1", F(0.2f), "m_freezeTime2", F(0.2f), "m_minRange", F(0, 0, 0, 90), "m_maxRange", F(0, 0, 0, 90));
+            var frozen = new List<bool>();
+            for (int i = 0; i < 62; ++i) { Step(); frozen.Add(PFBullet.Freeze); }
+
+            // 0.2 s apart (13 frames); the first wait (0.2 s) only before the first.
+            Assert.Equal(new[] { 40f, 45, 50 }, Angles(Fired("TriggerObject")));
+            Assert.Equal(new[] { 130f, 130, 130, 130 }, Angles(Fired("TriggerBullet")));
+            var random = Angles(Fired("TriggerRandomAngle"));
+            Assert.True(random.Length == 4 && random.All(a => a >= 30 && a <= 50) && random.Distinct().Count() == 4);
+            Assert.All(Fired("TriggerRandomPosition"), b => Assert.InRange(Vector2.Distance(b.position, new Vector2(1, 3)), 0.01f, 0.71f));
+            // Bursts of three 0.05 s apart, the speed lag undone after each burst.
+            var burst = Fired("TriggerRapid");
+            Assert.Equal(new[] { 40f, 44, 48, 52, 56, 60 }, Angles(burst));
+            Assert.Equal(new[] { 0f, 1, 2, 0, 1, 2 }, burst.Select(b => b.speed));
+            // One random offset for each burst.
+            var turned = Angles(Fired("TriggerRapidRandomAngle"));
+            Assert.True(turned[0] == turned[2] && turned[3] == turned[5] && turned[0] != turned[3] && turned.All(a => a >= 30 && a <= 50));
+            var placed = Fired("TriggerRapidRandomPosition");
+            Assert.True(Vector2.Distance(placed[0].position, placed[2].position) < 1e-4f && Vector2.Distance(placed[0].position, placed[3].position) > 0.01f && placed[0].shotAngle != placed[3].shotAngle);
+            Assert.Equal(new[] { 130f, 130, 130, 130, 130, 130 }, Angles(Fired("TriggerRapidTarget")));
+            Assert.Equal(new[] { 45f, 50, 45, 45, 50, 45 }, Angles(Fired("TriggerRapidWave")));
+            // The sequences take turns with their two shots: three each from (0, 2), two each from (1, 1).
+            Assert.Equal(new[] { 3, 3, 2, 2 }, new[] { ("SeqA", 2f), ("SeqB", 2f), ("SeqA", 1f), ("SeqB", 1f) }.Select(p => Fired(p.Item1).Count(b => b.position.y == p.Item2)));
+            Assert.Equal(new[] { 45f, 50, 45, 40 }, Angles(Fired("TriggerWave")));
+            // The screw circles its first position at 90 degrees a second and shoots along it.
+            var orbit = Fired("TriggerScrew");
+            Assert.Equal(new[] { 59.42f, 78.84f, 98.27f, 117.69f }, Angles(orbit));
+            Near(new Vector3(-2 + 0.5f * Mathf.Cos(19.42f * Mathf.Deg2Rad), 1 + 0.5f * Mathf.Sin(19.42f * Mathf.Deg2Rad)), orbit[0].position);
+            Assert.InRange(Vector2.Distance(Fired("TriggerScrewEx")[3].position, new Vector2(-1, 1)), 1.2f, 1.4f);
+            Assert.Equal(7, Fired("Byakuren_Trigger_No01").Length);
+            Near(new Vector3(2, 3), Fired("TriggerStaticPosition")[0].position);
+            var player = gm.playerTransform.position;
+            Assert.Equal(Bullet.GetAimAngle(new Vector2(-2, 0), player) + 40, Fired("TriggerTarget")[0].shotAngle, 3);
+            Near(player + new Vector3(0, 0.5f), Fired("TriggerTargetFront")[0].position);
+            Near(new Vector3(1, 3), Fired("TriggerTargetPosition")[0].position);
+            // Perfect freeze: a burst, the freeze 0.2 s later, the thaw 0.2 s after that.
+            Assert.Equal(new[] { 90f, 90, 90 }, Angles(Fired("TriggerPerfectFreeze")));
+            Assert.Equal(new[] { false, true, false }, frozen.Where((f, i) => i == 0 || f != frozen[i - 1]));
+        }
+
+        [Fact]
+        public void ShotsMakeTheirBulletsInTheirShapesFromTheDifficultySlot()
+        {
+            Load(GameManager.DifficultyMode.Hard);
+            new GameObject("Safe") { tag = "Finish" }.transform.position = new Vector3(0, 1, 0);
+            var made = new Dictionary<string, Bullet[]>();
+            void Fire<T>(float angle, int volleys, params object[] fields) where T : ShotObject
+            {
+                var bullet = Bullet<Bullet>();
+                bullet.name = "B_" + typeof(T).Name;
+                var shot = Spawn(Shot<T>(bullet, fields).gameObject, 0, 1).GetComponent<T>();
+                shot.transform.rotation = Quaternion.Euler(0, 0, 30);
+                for (int i = 0; i < volleys; ++i) shot.Fire(new Vector2(0, 1), angle);
+                made[typeof(T).Name] = Fired(typeof(T).Name);
+            }
+            var ring = new object[] { "m_radius", F(0.5f) };
+            Fire<ShotObject>(10, 1, "m_bulletSpeed", F(1, 2, 3, 4), "m_accel", F(0, 0, 1, 0), "m_maxSpeed", F(0, 0, 5, 0), "m_reflectCount", I(0, 0, 2, 0), "m_id", 7);
+            Fire<CircleShot>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 4, 8), "m_angleOffset", F(0, 0, 10, 0) }).ToArray());
+            Fire<CircleShot2>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 4, 8) }).ToArray());
+            Fire<CircleShotEx>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 2, 8), "m_shotCount2", I(1, 1, 3, 1), "m_angleShift2", F(0.1f) }).ToArray());
+            Fire<CircleCircleShot>(0, 1, ring.Concat(new object[] { "m_shotCount1", I(1, 1, 2, 1), "m_shotCount2", I(1, 1, 2, 1) }).ToArray());
+            Fire<XWayShot>(-90, 2, "m_shotCount", I(1, 1, 3, 1), "m_range", F(0, 0, 60, 0), "m_addShotCount", I(0, 0, 2, 0), "m_maxAddShotCount", I(0, 0, 9, 0), "m_addRange", F(0, 0, 30, 0), "m_maxAddRange", F(0, 0, 100, 0));
+            Fire<RandomAngleShot>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 1, 3, 1), "m_minRange", F(0, 0, 90, 0), "m_maxRange", F(0, 0, 180, 0) }).ToArray());
+            Fire<RandomPositionShot>(0, 1, "m_shotCount", I(1, 1, 6, 1), "m_rangeX", F(1), "m_rangeY", F(1), "m_safetyTag", "Finish", "m_space", F(0, 0, 0.5f, 0), "m_angleRange", F(0, 0, 10, 0));
+            Fire<RandomPositionShotH>(0, 2, "m_shotCount", I(1, 1, 3, 1), "m_safetyTag", "Finish", "m_density_X", F(0, 0, 1, 0), "m_density_Y", F(0, 0, 0.5f, 0), "m_startX", F(-2), "m_startY", F(1), "m_maxCount", I(1, 1, 4, 1));
+            Fire<RandomPositionCircleShot>(0, 1, "m_shotCount", I(1, 1, 3, 1), "m_circleMax", F(90), "m_angleRange", F(0, 0, 5, 0));
+            Fire<PolygraphShot>(0, 1);
+            Fire<MagicShot>(0, 1);
+            Fire<MagicXWayShot>(0, 1, "m_shotCount", I(1, 1, 2, 1), "m_range", F(0, 0, 20, 0));
+            Fire<SubTerraneanRose>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 1, 4, 1) }).ToArray());
+            Fire<Byakuren_Shot_No06>(0, 2, "m_positions", new[] { new Vector2(2, 1), new Vector2(0, 0) }, "m_space", 0.5f, "m_angle", 360f, "m_waitTime", 1f);
+            Fire<Byakuren_Shot_No07>(0, 2, "m_countUp", 0.5f, "m_range", 60f);
+            var other = Bullet<Bullet>();
+            other.name = "B_NueShot_No01";
+            Fire<NueShot_No01>(0, 1, "m_shotCount", I(1, 1, 4, 1), "m_bulletPrefabArray", new[] { other });
+
+            var one = made["ShotObject"][0];
+            Assert.Equal(new object[] { 10f, 3f, 1f, 5f, 2, 7 }, new object[] { one.shotAngle, one.speed, one.accel, one.maxSpeed, one.reflectCount, one.id });
+            Assert.Equal(new[] { 10f, 100, 190, 280 }, Angles(made["CircleShot"]));
+            Near(new Vector3(0.5f * Mathf.Cos(0.1745f), 1 + 0.5f * Mathf.Sin(0.1745f)), made["CircleShot"][0].position);
+            Assert.Equal(new[] { 0f, 0, 0, 0 }, Angles(made["CircleShot2"]));
+            Near(new Vector3(0, 1.5f), made["CircleShot2"][1].position);
+            Assert.Equal(new[] { 0f, 5.73f, 11.46f, 180, 185.73f, 191.46f }, Angles(made["CircleShotEx"]));
+            Assert.Equal(new[] { 0f, 0, 180, 180 }, Angles(made["CircleCircleShot"]));
+            // Three over 60 degrees, then five over 90.
+            Assert.Equal(new[] { -120f, -90, -60, -135, -112.5f, -90, -67.5f, -45 }, Angles(made["XWayShot"]));
+            Assert.All(made["RandomAngleShot"], b => Assert.InRange(b.shotAngle, 90, 180));
+            Assert.Equal(5, made["RandomPositionShot"].Length);
+            Assert.All(made["RandomPositionShot"], b => Assert.True(Vector2.Distance(b.position, new Vector2(0, 1)) >= Mathf.Sqrt(0.5f)));
+            Assert.Equal(new[] { 3, 3 }, new[] { -2f, -1 }.Select(x => made["RandomPositionShotH"].Count(b => Mathf.Abs(b.position.x - x) <= 1)));
+            Assert.All(made["RandomPositionCircleShot"], b => Assert.Equal(1, Vector2.Distance(b.position, new Vector2(0, 1)), 3));
+            // Along its own angle (30) as far away as the player is.
+            var player = gm.playerTransform.position;
+            Near(new Vector3(0, 1) + new Vector3(Mathf.Cos(0.5236f), Mathf.Sin(0.5236f)) * Vector2.Distance(player, new Vector2(0, 1)), made["PolygraphShot"][0].position);
+            Assert.Single(made["MagicShot"]);
+            Assert.Equal(new[] { -10f, 10 }, Angles(made["MagicXWayShot"]));
+            Assert.Equal(new[] { 0f, 90, 180, 270 }, Angles(made["SubTerraneanRose"]));
+            // Four along the 2 to (2, 1), turning 360 degrees; two along the 1 to (0, 0).
+            Assert.Equal(new[] { 0f, 90, 180, 270, -90, 90 }, Angles(made["Byakuren_Shot_No06"]));
+            Assert.All(made["Byakuren_Shot_No06"], b => Assert.Equal(1f, b.waitTime));
+            Assert.Equal(new[] { -180f, 180, -105, 105 }, Angles(made["Byakuren_Shot_No07"]));
+            Assert.Equal(4, made["NueShot_No01"].Length);
+        }
+    }
+}
