@@ -161,5 +161,152 @@ namespace Game.Tests
             Assert.Equal(new[] { -180f, 180, -105, 105 }, Angles(made["Byakuren_Shot_No07"]));
             Assert.Equal(4, made["NueShot_No01"].Length);
         }
+
+        [Fact]
+        public void BulletsMoveAsTheirCodeSaysLeaveAtTheirRangeAndTheClearTakesEnemyBulletsOnly()
+        {
+            Load();
+            Spawn(Add<Enemy>(Prefab("Foe", "Enemy"), "m_life", 1000f).gameObject, 2, 2);
+            new GameObject("Marker") { tag = "Finish" }.transform.position = new Vector3(-2, 0, 0);
+            var pod = new GameObject("Pod");
+            pod.transform.position = new Vector3(1.2f, 0, 0);
+            var mirror = Bullet<Bullet>();
+            mirror.name = "B_Mirror";
+            T B<T>(float x, float y, float angle, params object[] fields) where T : Bullet
+            {
+                var b = Spawn(Bullet<T>("EBullet", new object[] { "m_speed", 1f }.Concat(fields).ToArray()), x, y).GetComponent<T>();
+                b.shotAngle = angle;
+                return b;
+            }
+            var plain = B<Bullet>(0, 0, 0, "m_accel", 4f, "m_maxSpeed", 2f, "m_gravity", 90f, "m_gravityAngle", 90f, "m_range", new Vector2(1, 4));
+            var homing = B<HomingBullet>(0, 0, 90);
+            B<ReflectionBullet>(0, 0, 0, "m_speed", 3f, "m_reflectionRange", new Vector2(1, 1), "m_reflectionX", true, "m_reflectionBulletPrefab", mirror);
+            var sine = B<SinWaveBullet>(0, 0, 0, "m_wavePower", 2f);
+            var change = B<ChangeAngleBullet>(0, 0, 90, "m_changeTime", 0.5f, "m_targetTag", "Finish");
+            var random = B<RandomAngleBullet>(0, 0, 90, "m_randomAngleRange", 20);
+            var screw = B<ScrewBullet>(0, 1, 0);
+            var sweep = B<BBullet>(0, 0, 90, "m_time", 0.5f, "m_waveAngle", 30f);
+            var freeze = B<PFBullet>(0, 0, 90);
+            var laser = B<LaserBullet>(0, 0, 90, "m_isPlayerBullet", true);
+            laser.shotParentTransform = pod.transform;
+            var shape = B<ShapeBullet>(-1, 1, 0, "m_speed", 0.5f, "m_bulletPrefab", Bullet<Bullet>(), "m_shapeType", ShapeBullet.ShapeType.Rect, "m_shapeBulletCount", 2, "m_shapeSize", 0.4f);
+            var ring = B<ByakurenBullet_No10>(1, -0.5f, 90, "m_speed", 0.5f, "m_bulletPrefab", Bullet<Bullet>(), "m_circleObject", new GameObject("Circle"), "m_circleBulletCount", 4, "m_rotateSpeed", 0f, "m_scaleingSpeed", 1f, "m_subScalingSpeed", 0f, "m_maxScale", 0.5f);
+            Assert.Equal(12, shape.transform.childCount);
+
+            // The sweep runs from 120 to 60 in 0.5 s, then back.
+            Step(15);
+            Assert.Equal(92, sweep.shotAngle, 0);
+            Step(15);
+            Assert.Equal(2f, plain.speed);
+            Assert.Equal(44.82f, plain.shotAngle, 2);
+            Assert.Equal(45, homing.shotAngle, 0);
+            Assert.Equal(90, change.shotAngle);
+            Assert.Equal(62, sweep.shotAngle, 0);
+            PFBullet.Freeze = true;
+            var frozenAt = freeze.position;
+            Step(30);
+            Assert.False(plain);
+            Assert.Equal(Bullet.GetAimAngle(change.position, new Vector2(-2, 0)), change.shotAngle, 0);
+            float sway = 0;
+            for (int i = 0; i < 60; ++i) sway += Mathf.Sin(i * 0.0166f) * 2;
+            Assert.Equal(sway, sine.shotAngle, 2);
+            Assert.InRange(screw.shotAngle, 6, 7);
+            Assert.Equal(frozenAt, freeze.position);
+            Assert.NotEqual(90, freeze.shotAngle);
+            Assert.Single(Fired("Mirror"));
+            Assert.Equal(180, Fired("Mirror")[0].shotAngle, 3);
+            Assert.Equal(1.2f, laser.position.x);
+            // The rect's corner (-0.2, 0.2) moves with it, now 0.5 to the right.
+            Near(new Vector3(-0.7f, 1.2f), shape.transform.GetChild(0).position, 0.02f);
+            var ringBullets = Get<List<Bullet>>(ring, "m_bulletList");
+            Assert.All(ringBullets, b => Assert.Equal(0.5f, Vector2.Distance(b.position, ring.position), 3));
+            Step(30);
+            Assert.InRange(random.shotAngle, 70, 110);
+            Assert.NotEqual(90, random.shotAngle);
+
+            gm.bulletDestroyFlag = true;
+            Step();
+            Assert.Equal(new Bullet[] { laser }, Bullets());
+        }
+
+        [Fact]
+        public void AreasOnTheWallLayerBounceSwapAndRemoveBulletsReadingTheLastSlotOnExtra()
+        {
+            Load(GameManager.DifficultyMode.Extra);
+            var changed = Bullet<Bullet>();
+            changed.name = "B_Changed";
+            void Area<T>(float x, float y, params object[] fields) where T : MonoBehaviourEx
+            {
+                var go = Prefab(typeof(T).Name, "Wall");
+                Add<T>(go, fields);
+                Add<MyColliderBox2D>(go, "m_layerName", "Wall", "m_size", new Vector2(0.2f, 0.5f));
+                Spawn(go, x, y);
+            }
+            Area<BounceWall>(1.5f, 2, "m_targetTag", "Bullet");
+            Area<BounceWall>(1.5f, 1, "m_targetTag", "Bullet", "m_changeBulletPrefab", changed, "m_changeSpeedEnable", true, "m_changeSpeed", F(2, 3, 4, 5));
+            Area<BulletChangeArea>(-1.5f, 1, "m_changeBulletPrefab", changed, "m_newSpeed", F(2, 3, 4, 5));
+            Area<BulletDestroyArea>(-1.5f, 2, "m_id", 3);
+            var bullet = Bullet<Bullet>();
+            bullet.name = "B_Shot";
+            ShotObject Shot(int id) { return Spawn(Shot<ShotObject>(bullet, "m_reflectCount", I(0, 0, 0, 1), "m_id", id).gameObject, 0, 0).GetComponent<ShotObject>(); }
+            var shot = Shot(3);
+            shot.Fire(new Vector2(1, 2), 0);
+            shot.Fire(new Vector2(1, 1), 0);
+            shot.Fire(new Vector2(-1, 1), 180);
+            shot.Fire(new Vector2(-1, 2), 180);
+            Shot(2).Fire(new Vector2(-1, 2.1f), 180);
+            Step(40);
+
+            // One reflected back off the plain wall (its one bounce spent); of the two through the
+            // destroy area only the one with another id is left.
+            var left = Fired("Shot");
+            Assert.Equal(new[] { 180f, 180 }, Angles(left));
+            Assert.Equal(new[] { 3, 2 }, left.Select(b => b.id));
+            Assert.Equal(new[] { 0, 1 }, left.Select(b => b.reflectCount));
+            // Swapped by the other wall and the change area, at the Extra speed (the last slot).
+            Assert.Equal(new[] { 180f, 180 }, Angles(Fired("Changed")));
+            Assert.Equal(new[] { 5f, 5 }, Fired("Changed").Select(b => b.speed));
+        }
+
+        class Part { public string name; }
+
+        [Fact]
+        public void CollisionTellsBothSidesOfEachOverlapOnTheStageLayersAndTheQuadtreePairsCandidates()
+        {
+            Load();
+            // A thin box turned 45 degrees (2 by 0.2) removing bullets of id 3.
+            var area = Prefab("Area", "Wall");
+            Add<BulletDestroyArea>(area, "m_id", 3);
+            Add<MyColliderBox2D>(area, "m_layerName", "Wall", "m_size", new Vector2(2, 0.2f));
+            Spawn(area, 1, 1).transform.rotation = Quaternion.Euler(0, 0, 45);
+            var square = Prefab("Square", "Bullet");
+            Add<Bullet>(square, "m_speed", 0f);
+            Add<MyColliderBox2D>(square, "m_layerName", "EBullet", "m_size", new Vector2(0.1f, 0.1f));
+            Bullet Put(GameObject prefab, float x, float y) { var b = Spawn(prefab, x, y).GetComponent<Bullet>(); b.id = 3; return b; }
+            var still = Bullet<Bullet>("EBullet", "m_speed", 0f);
+            var onDiagonal = Put(still, 1.3f, 1.3f);
+            var offDiagonal = Put(still, 1.6f, 1);
+            var boxOnBox = Put(square, 1, 1);
+            var boxApart = Put(square, 2.2f, 1);
+            // Circles: a bullet in the graze ring, another on the player.
+            var player = gm.playerTransform.position;
+            var grazing = Put(still, player.x + 0.2f, player.y);
+            Step(12);
+            Assert.False(onDiagonal || boxOnBox);
+            Assert.True(offDiagonal && boxApart && grazing);
+            Assert.Equal(1, gm.grazeCount);
+            Assert.Equal(3f, gm.player.life);
+            var hit = Put(still, player.x, player.y);
+            StageScene.StepUntil(() => gm.player.life < 3, 40);
+            Assert.False(hit);
+            Assert.Equal(2f, gm.player.life);
+
+            var tree = new Liner4TreeManager<Part>();
+            Assert.True(tree.Init(3, 0, 0, 8, 8));
+            foreach (var (name, l, t, r, b) in new[] { ("a", 0.5f, 0.5f, 1.5f, 1.5f), ("b", 1f, 1f, 2.5f, 2.5f), ("c", 5f, 5f, 5.5f, 5.5f), ("d", 3.5f, 3.5f, 4.5f, 4.5f), ("f", 6.5f, 0.2f, 6.8f, 0.4f) })
+                Assert.True(tree.Regist(l, t, r, b, new ObjectForTree<Part> { obj = new Part { name = name } }));
+            Assert.Equal(5, tree.GetAllCollisionList(out var pairs));
+            Assert.Equal(new[] { "ab", "ad", "bd", "cd", "df" }, pairs.Select(p => string.Concat(new[] { p.A.name, p.B.name }.OrderBy(n => n))).OrderBy(n => n));
+        }
     }
 }

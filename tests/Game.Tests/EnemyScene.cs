@@ -15,7 +15,7 @@ namespace Game.Tests
 
         /// <summary>
         /// Loads "Stage" with nothing on its timeline; the player waits at (0, -1) and does not
-        /// shoot; the game's random seed is 1 so that runs repeat.
+        /// shoot; the game's random seed is 1 so that runs repeat; no PFBullet is frozen.
         /// </summary>
         public static void Load(GameManager.DifficultyMode difficulty = GameManager.DifficultyMode.Normal)
         {
@@ -26,6 +26,7 @@ namespace Game.Tests
             Host.Step();
             gm.autoShot = false;
             gm.randomSeed = 1;
+            PFBullet.Freeze = false;
         }
 
         static object Field(object target, string name)
