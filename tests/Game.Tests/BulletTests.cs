@@ -308,5 +308,78 @@ namespace Game.Tests
             Assert.Equal(5, tree.GetAllCollisionList(out var pairs));
             Assert.Equal(new[] { "ab", "ad", "bd", "cd", "df" }, pairs.Select(p => string.Concat(new[] { p.A.name, p.B.name }.OrderBy(n => n))).OrderBy(n => n));
         }
+
+        [Fact]
+        public void TriggersWaitToBeStartedStartOthersAndStopAfterOneShotOrGoWithTheirObject()
+        {
+            Load(GameManager.DifficultyMode.Extra);
+            var once = new DifficultyParamsBool(true, true, true, true);
+            var waiting = Trigger<TriggerSequence>(1, 1, "m_enable", new DifficultyParamsBool(), "m_oneShot", once, "m_shotObjects", new[] { NamedShot("Chained") });
+            var first = Trigger<TriggerStaticPosition>(1, 2, "m_enable", new DifficultyParamsBool(), "m_oneShot", once, "m_shotPosition", new Vector2(1, 2));
+            var gone = Trigger<TriggerObject>(0, 1, "m_destroyObject", new DifficultyParamsBool(false, false, false, true), "m_chain", waiting, "m_firstChain", first);
+            var turned = Trigger<TriggerObject>(-1, 1, "m_syncRotate", true);
+            turned.transform.rotation = Quaternion.Euler(0, 0, 120);
+            Step(12);
+            Assert.True(gone);
+            Assert.Empty(Fired("Chained"));
+            Step(2);
+            Assert.False(gone);
+            Assert.Single(Fired("TriggerObject"), b => b.shotAngle == 40);
+            Assert.Single(Fired("TriggerObject"), b => b.shotAngle == 120);
+            Step(40);
+            Assert.Single(Fired("Chained"));
+            Assert.Single(Fired("TriggerStaticPosition"));
+            Assert.Equal(new[] { 120f, 120, 120, 120 }, Angles(Fired("TriggerObject").Where(b => b.position.x < 0).ToArray()));
+        }
+
+        [Fact]
+        public void BulletsWaitBeforeMovingATalkEndsThemOnContactAndARayHurtsEveryFrame()
+        {
+            Load();
+            var foe = Prefab("Foe", "Enemy");
+            Circle(foe, "Enemy", 0.2f);
+            var target = Spawn(Add<Enemy>(foe, "m_life", 100f).gameObject, 1, 1).GetComponent<Enemy>();
+            var late = Spawn(Bullet<Bullet>("EBullet", "m_waitTime", 0.5f), -1, 0).GetComponent<Bullet>();
+            late.shotAngle = 90;
+            Step(31);
+            Assert.Equal(0, late.position.y, 3);
+            Step(30);
+            Assert.Equal(0.5f, late.position.y, 1);
+
+            var player = Bullet<Bullet>("PBullet", "m_speed", 0f, "m_isPlayerBullet", true, "m_attack", 60f);
+            gm.isTalk = true;
+            var talked = Spawn(player, 1, 1);
+            Step(3);
+            Assert.False(talked);
+            Assert.Equal(100, target.life);
+            gm.isTalk = false;
+            StageScene.Set(StageScene.Set(player.GetComponent<Bullet>(), "m_isRay", true), "m_hitStay", true);
+            var ray = Spawn(player, 1, 1);
+            Step(3);
+            // 60 a second: 60 times the step on each of the three frames it touches, and it stays.
+            Assert.True(ray);
+            Assert.Equal(100 - 3 * 60 * 0.0166f, target.life, 3);
+        }
+
+        [Fact]
+        public void MagicShotForgetsBulletsThatAreGoneAndChangesTheRestInTime()
+        {
+            Load();
+            var fresh = Bullet<Bullet>();
+            fresh.name = "B_New";
+            var magic = Spawn(Shot<MagicShot>(Bullet<Bullet>(), "m_bulletSpeed", F(3), "m_bulletChangeTime", F(1), "m_newBulletPrefab", fresh, "m_newBulletSpeed", F(0.5f)).gameObject, 0, 1).GetComponent<MagicShot>();
+            magic.Fire(new Vector2(0, 1), 0);
+            magic.Fire(new Vector2(0, 3.5f), 90);
+            magic.Fire(new Vector2(0, 1), 180);
+            Step(20);
+            var tracked = Get<List<Bullet>>(magic, "m_bulletList");
+            Assert.Equal(3, tracked.Count);
+            Assert.Contains(tracked[1], Get<List<Bullet>>(magic, "m_removeList"));
+            Step(45);
+            Assert.Empty(tracked);
+            Assert.Equal(new[] { 0f, 180 }, Angles(Fired("New")));
+            Assert.Equal(new[] { 0.5f, 0.5f }, Fired("New").Select(b => b.speed));
+            Assert.Equal(2, Bullets().Length);
+        }
     }
 }
