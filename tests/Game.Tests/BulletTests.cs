@@ -17,14 +17,7 @@ namespace Game.Tests
     {
         static ShotObject NamedShot(string name)
         {
-            var bullet = Bullet<Bullet>();
-            bullet.name = "B_" + name;
-            return Spawn(Shot<ShotObject>(bullet, "m_bulletSpeed", F(0)).gameObject, 0, 0).GetComponent<ShotObject>();
-        }
-
-        static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
-        {
-            Assert.True(Vector2.Distance(expected, actual) <= within, "expected " + expected + ", got " + actual);
+            return Spawn(Shot<ShotObject>(Named(name), "m_bulletSpeed", F(0)), 0, 0);
         }
 
         [Fact]
@@ -43,15 +36,15 @@ namespace Game.Tests
             Trigger<TriggerBullet>(-1, 3, "m_parentBullet", parent);
             Trigger<TriggerRandomAngle>(0, 3, "m_maxRange", F(0, 0, 0, 10), "m_minRange", F(0, 0, 0, -10));
             Trigger<TriggerRandomPosition>(1, 3, "m_rangeX", F(0, 0, 0, 0.5f), "m_rangeY", F(0, 0, 0, 0.5f));
-            Trigger<TriggerRapid>(2, 3, rapid.Concat(new object[] { "m_rapidAngleShift", F(1, 2, 3, 4), "m_speedLag", F(0, 0, 0, 1) }).ToArray());
-            Trigger<TriggerRapidRandomAngle>(-2, 2, rapid.Concat(new object[] { "m_maxRange", F(0, 0, 0, 10), "m_minRange", F(0, 0, 0, -10) }).ToArray());
-            Trigger<TriggerRapidRandomPosition>(-1, 2, rapid.Concat(new object[] { "m_rangeX", F(0.5f), "m_rangeY", F(0.5f), "m_randomAngle", I(0, 0, 0, 10) }).ToArray());
-            Trigger<TriggerRapidSequence>(0, 2, rapid.Concat(new object[] { "m_shotObjects", seq, "m_sequenceType", TriggerRapidSequence.SequenceType.Type2 }).ToArray());
-            Trigger<TriggerRapidTarget>(1, 2, rapid.Concat(new object[] { "m_targetTag", "Finish" }).ToArray());
-            Trigger<TriggerRapidWave>(2, 2, rapid.Concat(wave).ToArray());
+            Trigger<TriggerRapid>(2, 3, With(rapid, "m_rapidAngleShift", F(1, 2, 3, 4), "m_speedLag", F(0, 0, 0, 1)));
+            Trigger<TriggerRapidRandomAngle>(-2, 2, With(rapid, "m_maxRange", F(0, 0, 0, 10), "m_minRange", F(0, 0, 0, -10)));
+            Trigger<TriggerRapidRandomPosition>(-1, 2, With(rapid, "m_rangeX", F(0.5f), "m_rangeY", F(0.5f), "m_randomAngle", I(0, 0, 0, 10)));
+            Trigger<TriggerRapidSequence>(0, 2, With(rapid, "m_shotObjects", seq, "m_sequenceType", TriggerRapidSequence.SequenceType.Type2));
+            Trigger<TriggerRapidTarget>(1, 2, With(rapid, "m_targetTag", "Finish"));
+            Trigger<TriggerRapidWave>(2, 2, With(rapid, wave));
             Trigger<TriggerScrew>(-2, 1, screw);
-            Trigger<TriggerScrewEx>(-1, 1, screw.Concat(new object[] { "m_addRad", F(1), "m_maxRad", F(2) }).ToArray());
-            Trigger<Byakuren_Trigger_No01>(0, 1, screw.Concat(new object[] { "m_changeTime", 0.5f, "m_changeDelay", 0.1f }).ToArray());
+            Trigger<TriggerScrewEx>(-1, 1, With(screw, "m_addRad", F(1), "m_maxRad", F(2)));
+            Trigger<Byakuren_Trigger_No01>(0, 1, With(screw, "m_changeTime", 0.5f, "m_changeDelay", 0.1f));
             Trigger<TriggerSequence>(1, 1, "m_shotObjects", seq);
             Trigger<TriggerStaticPosition>(2, 1, "m_shotPosition", new Vector2(3, 3), "m_XSync", true);
             Trigger<TriggerTarget>(-2, 0);
@@ -85,14 +78,14 @@ namespace Game.Tests
             // The screw circles its first position at 90 degrees a second and shoots along it.
             var orbit = Fired("TriggerScrew");
             Assert.Equal(new[] { 59.42f, 78.84f, 98.27f, 117.69f }, Angles(orbit));
-            Near(new Vector3(-2 + 0.5f * Mathf.Cos(19.42f * Mathf.Deg2Rad), 1 + 0.5f * Mathf.Sin(19.42f * Mathf.Deg2Rad)), orbit[0].position);
+            Near(-2 + 0.5f * Mathf.Cos(19.42f * Mathf.Deg2Rad), 1 + 0.5f * Mathf.Sin(19.42f * Mathf.Deg2Rad), orbit[0], 0.01f);
             Assert.InRange(Vector2.Distance(Fired("TriggerScrewEx")[3].position, new Vector2(-1, 1)), 1.2f, 1.4f);
             Assert.Equal(7, Fired("Byakuren_Trigger_No01").Length);
-            Near(new Vector3(2, 3), Fired("TriggerStaticPosition")[0].position);
+            Near(2, 3, Fired("TriggerStaticPosition")[0]);
             var player = gm.playerTransform.position;
             Assert.Equal(Bullet.GetAimAngle(new Vector2(-2, 0), player) + 40, Fired("TriggerTarget")[0].shotAngle, 3);
-            Near(player + new Vector3(0, 0.5f), Fired("TriggerTargetFront")[0].position);
-            Near(new Vector3(1, 3), Fired("TriggerTargetPosition")[0].position);
+            Near(player.x, player.y + 0.5f, Fired("TriggerTargetFront")[0]);
+            Near(1, 3, Fired("TriggerTargetPosition")[0]);
             // Perfect freeze: a burst, the freeze 0.2 s later, the thaw 0.2 s after that.
             Assert.Equal(new[] { 90f, 90, 90 }, Angles(Fired("TriggerPerfectFreeze")));
             Assert.Equal(new[] { false, true, false }, frozen.Where((f, i) => i == 0 || f != frozen[i - 1]));
@@ -106,40 +99,36 @@ namespace Game.Tests
             var made = new Dictionary<string, Bullet[]>();
             void Fire<T>(float angle, int volleys, params object[] fields) where T : ShotObject
             {
-                var bullet = Bullet<Bullet>();
-                bullet.name = "B_" + typeof(T).Name;
-                var shot = Spawn(Shot<T>(bullet, fields).gameObject, 0, 1).GetComponent<T>();
+                var shot = Spawn(Shot<T>(Named(typeof(T).Name), fields), 0, 1);
                 shot.transform.rotation = Quaternion.Euler(0, 0, 30);
                 for (int i = 0; i < volleys; ++i) shot.Fire(new Vector2(0, 1), angle);
                 made[typeof(T).Name] = Fired(typeof(T).Name);
             }
             var ring = new object[] { "m_radius", F(0.5f) };
             Fire<ShotObject>(10, 1, "m_bulletSpeed", F(1, 2, 3, 4), "m_accel", F(0, 0, 1, 0), "m_maxSpeed", F(0, 0, 5, 0), "m_reflectCount", I(0, 0, 2, 0), "m_id", 7);
-            Fire<CircleShot>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 4, 8), "m_angleOffset", F(0, 0, 10, 0) }).ToArray());
-            Fire<CircleShot2>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 4, 8) }).ToArray());
-            Fire<CircleShotEx>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 2, 2, 8), "m_shotCount2", I(1, 1, 3, 1), "m_angleShift2", F(0.1f) }).ToArray());
-            Fire<CircleCircleShot>(0, 1, ring.Concat(new object[] { "m_shotCount1", I(1, 1, 2, 1), "m_shotCount2", I(1, 1, 2, 1) }).ToArray());
+            Fire<CircleShot>(0, 1, With(ring, "m_shotCount", I(1, 2, 4, 8), "m_angleOffset", F(0, 0, 10, 0)));
+            Fire<CircleShot2>(0, 1, With(ring, "m_shotCount", I(1, 2, 4, 8)));
+            Fire<CircleShotEx>(0, 1, With(ring, "m_shotCount", I(1, 2, 2, 8), "m_shotCount2", I(1, 1, 3, 1), "m_angleShift2", F(0.1f)));
+            Fire<CircleCircleShot>(0, 1, With(ring, "m_shotCount1", I(1, 1, 2, 1), "m_shotCount2", I(1, 1, 2, 1)));
             Fire<XWayShot>(-90, 2, "m_shotCount", I(1, 1, 3, 1), "m_range", F(0, 0, 60, 0), "m_addShotCount", I(0, 0, 2, 0), "m_maxAddShotCount", I(0, 0, 9, 0), "m_addRange", F(0, 0, 30, 0), "m_maxAddRange", F(0, 0, 100, 0));
-            Fire<RandomAngleShot>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 1, 3, 1), "m_minRange", F(0, 0, 90, 0), "m_maxRange", F(0, 0, 180, 0) }).ToArray());
+            Fire<RandomAngleShot>(0, 1, With(ring, "m_shotCount", I(1, 1, 3, 1), "m_minRange", F(0, 0, 90, 0), "m_maxRange", F(0, 0, 180, 0)));
             Fire<RandomPositionShot>(0, 1, "m_shotCount", I(1, 1, 6, 1), "m_rangeX", F(1), "m_rangeY", F(1), "m_safetyTag", "Finish", "m_space", F(0, 0, 0.5f, 0), "m_angleRange", F(0, 0, 10, 0));
             Fire<RandomPositionShotH>(0, 2, "m_shotCount", I(1, 1, 3, 1), "m_safetyTag", "Finish", "m_density_X", F(0, 0, 1, 0), "m_density_Y", F(0, 0, 0.5f, 0), "m_startX", F(-2), "m_startY", F(1), "m_maxCount", I(1, 1, 4, 1));
             Fire<RandomPositionCircleShot>(0, 1, "m_shotCount", I(1, 1, 3, 1), "m_circleMax", F(90), "m_angleRange", F(0, 0, 5, 0));
             Fire<PolygraphShot>(0, 1);
             Fire<MagicShot>(0, 1);
             Fire<MagicXWayShot>(0, 1, "m_shotCount", I(1, 1, 2, 1), "m_range", F(0, 0, 20, 0));
-            Fire<SubTerraneanRose>(0, 1, ring.Concat(new object[] { "m_shotCount", I(1, 1, 4, 1) }).ToArray());
+            Fire<SubTerraneanRose>(0, 1, With(ring, "m_shotCount", I(1, 1, 4, 1)));
             Fire<Byakuren_Shot_No06>(0, 2, "m_positions", new[] { new Vector2(2, 1), new Vector2(0, 0) }, "m_space", 0.5f, "m_angle", 360f, "m_waitTime", 1f);
             Fire<Byakuren_Shot_No07>(0, 2, "m_countUp", 0.5f, "m_range", 60f);
-            var other = Bullet<Bullet>();
-            other.name = "B_NueShot_No01";
-            Fire<NueShot_No01>(0, 1, "m_shotCount", I(1, 1, 4, 1), "m_bulletPrefabArray", new[] { other });
+            Fire<NueShot_No01>(0, 1, "m_shotCount", I(1, 1, 4, 1), "m_bulletPrefabArray", new[] { Named("NueShot_No01") });
 
             var one = made["ShotObject"][0];
             Assert.Equal(new object[] { 10f, 3f, 1f, 5f, 2, 7 }, new object[] { one.shotAngle, one.speed, one.accel, one.maxSpeed, one.reflectCount, one.id });
             Assert.Equal(new[] { 10f, 100, 190, 280 }, Angles(made["CircleShot"]));
-            Near(new Vector3(0.5f * Mathf.Cos(0.1745f), 1 + 0.5f * Mathf.Sin(0.1745f)), made["CircleShot"][0].position);
+            Near(0.5f * Mathf.Cos(0.1745f), 1 + 0.5f * Mathf.Sin(0.1745f), made["CircleShot"][0], 0.01f);
             Assert.Equal(new[] { 0f, 0, 0, 0 }, Angles(made["CircleShot2"]));
-            Near(new Vector3(0, 1.5f), made["CircleShot2"][1].position);
+            Near(0, 1.5f, made["CircleShot2"][1]);
             Assert.Equal(new[] { 0f, 5.73f, 11.46f, 180, 185.73f, 191.46f }, Angles(made["CircleShotEx"]));
             Assert.Equal(new[] { 0f, 0, 180, 180 }, Angles(made["CircleCircleShot"]));
             // Three over 60 degrees, then five over 90.
@@ -151,7 +140,8 @@ namespace Game.Tests
             Assert.All(made["RandomPositionCircleShot"], b => Assert.Equal(1, Vector2.Distance(b.position, new Vector2(0, 1)), 3));
             // Along its own angle (30) as far away as the player is.
             var player = gm.playerTransform.position;
-            Near(new Vector3(0, 1) + new Vector3(Mathf.Cos(0.5236f), Mathf.Sin(0.5236f)) * Vector2.Distance(player, new Vector2(0, 1)), made["PolygraphShot"][0].position);
+            float far = Vector2.Distance(player, new Vector2(0, 1));
+            Near(Mathf.Cos(0.5236f) * far, 1 + Mathf.Sin(0.5236f) * far, made["PolygraphShot"][0], 0.01f);
             Assert.Single(made["MagicShot"]);
             Assert.Equal(new[] { -10f, 10 }, Angles(made["MagicXWayShot"]));
             Assert.Equal(new[] { 0f, 90, 180, 270 }, Angles(made["SubTerraneanRose"]));
@@ -166,21 +156,17 @@ namespace Game.Tests
         public void BulletsMoveAsTheirCodeSaysLeaveAtTheirRangeAndTheClearTakesEnemyBulletsOnly()
         {
             Load();
-            Spawn(Add<Enemy>(Prefab("Foe", "Enemy"), "m_life", 1000f).gameObject, 2, 2);
+            Spawn(Add<Enemy>(Prefab("Foe", "Enemy"), "m_life", 1000f), 2, 2);
             new GameObject("Marker") { tag = "Finish" }.transform.position = new Vector3(-2, 0, 0);
-            var pod = new GameObject("Pod");
-            pod.transform.position = new Vector3(1.2f, 0, 0);
-            var mirror = Bullet<Bullet>();
-            mirror.name = "B_Mirror";
             T B<T>(float x, float y, float angle, params object[] fields) where T : Bullet
             {
-                var b = Spawn(Bullet<T>("EBullet", new object[] { "m_speed", 1f }.Concat(fields).ToArray()), x, y).GetComponent<T>();
+                var b = Spawn(Bullet<T>("EBullet", With(new object[] { "m_speed", 1f }, fields)), x, y).GetComponent<T>();
                 b.shotAngle = angle;
                 return b;
             }
             var plain = B<Bullet>(0, 0, 0, "m_accel", 4f, "m_maxSpeed", 2f, "m_gravity", 90f, "m_gravityAngle", 90f, "m_range", new Vector2(1, 4));
             var homing = B<HomingBullet>(0, 0, 90);
-            B<ReflectionBullet>(0, 0, 0, "m_speed", 3f, "m_reflectionRange", new Vector2(1, 1), "m_reflectionX", true, "m_reflectionBulletPrefab", mirror);
+            B<ReflectionBullet>(0, 0, 0, "m_speed", 3f, "m_reflectionRange", new Vector2(1, 1), "m_reflectionX", true, "m_reflectionBulletPrefab", Named("Mirror"));
             var sine = B<SinWaveBullet>(0, 0, 0, "m_wavePower", 2f);
             var change = B<ChangeAngleBullet>(0, 0, 90, "m_changeTime", 0.5f, "m_targetTag", "Finish");
             var random = B<RandomAngleBullet>(0, 0, 90, "m_randomAngleRange", 20);
@@ -188,7 +174,7 @@ namespace Game.Tests
             var sweep = B<BBullet>(0, 0, 90, "m_time", 0.5f, "m_waveAngle", 30f);
             var freeze = B<PFBullet>(0, 0, 90);
             var laser = B<LaserBullet>(0, 0, 90, "m_isPlayerBullet", true);
-            laser.shotParentTransform = pod.transform;
+            laser.shotParentTransform = Spawn(Prefab("Pod"), 1.2f, 0).transform;
             var shape = B<ShapeBullet>(-1, 1, 0, "m_speed", 0.5f, "m_bulletPrefab", Bullet<Bullet>(), "m_shapeType", ShapeBullet.ShapeType.Rect, "m_shapeBulletCount", 2, "m_shapeSize", 0.4f);
             var ring = B<ByakurenBullet_No10>(1, -0.5f, 90, "m_speed", 0.5f, "m_bulletPrefab", Bullet<Bullet>(), "m_circleObject", new GameObject("Circle"), "m_circleBulletCount", 4, "m_rotateSpeed", 0f, "m_scaleingSpeed", 1f, "m_subScalingSpeed", 0f, "m_maxScale", 0.5f);
             Assert.Equal(12, shape.transform.childCount);
@@ -213,13 +199,11 @@ namespace Game.Tests
             Assert.InRange(screw.shotAngle, 6, 7);
             Assert.Equal(frozenAt, freeze.position);
             Assert.NotEqual(90, freeze.shotAngle);
-            Assert.Single(Fired("Mirror"));
-            Assert.Equal(180, Fired("Mirror")[0].shotAngle, 3);
+            Assert.Equal(180, Assert.Single(Fired("Mirror")).shotAngle, 3);
             Assert.Equal(1.2f, laser.position.x);
             // The rect's corner (-0.2, 0.2) moves with it, now 0.5 to the right.
-            Near(new Vector3(-0.7f, 1.2f), shape.transform.GetChild(0).position, 0.02f);
-            var ringBullets = Get<List<Bullet>>(ring, "m_bulletList");
-            Assert.All(ringBullets, b => Assert.Equal(0.5f, Vector2.Distance(b.position, ring.position), 3));
+            Near(-0.7f, 1.2f, shape.transform.GetChild(0), 0.02f);
+            Assert.All(Get<List<Bullet>>(ring, "m_bulletList"), b => Assert.Equal(0.5f, Vector2.Distance(b.position, ring.position), 3));
             Step(30);
             Assert.InRange(random.shotAngle, 70, 110);
             Assert.NotEqual(90, random.shotAngle);
@@ -233,8 +217,7 @@ namespace Game.Tests
         public void AreasOnTheWallLayerBounceSwapAndRemoveBulletsReadingTheLastSlotOnExtra()
         {
             Load(GameManager.DifficultyMode.Extra);
-            var changed = Bullet<Bullet>();
-            changed.name = "B_Changed";
+            var changed = Named("Changed");
             void Area<T>(float x, float y, params object[] fields) where T : MonoBehaviourEx
             {
                 var go = Prefab(typeof(T).Name, "Wall");
@@ -246,9 +229,8 @@ namespace Game.Tests
             Area<BounceWall>(1.5f, 1, "m_targetTag", "Bullet", "m_changeBulletPrefab", changed, "m_changeSpeedEnable", true, "m_changeSpeed", F(2, 3, 4, 5));
             Area<BulletChangeArea>(-1.5f, 1, "m_changeBulletPrefab", changed, "m_newSpeed", F(2, 3, 4, 5));
             Area<BulletDestroyArea>(-1.5f, 2, "m_id", 3);
-            var bullet = Bullet<Bullet>();
-            bullet.name = "B_Shot";
-            ShotObject Shot(int id) { return Spawn(Shot<ShotObject>(bullet, "m_reflectCount", I(0, 0, 0, 1), "m_id", id).gameObject, 0, 0).GetComponent<ShotObject>(); }
+            var bullet = Named("Shot");
+            ShotObject Shot(int id) { return Spawn(Shot<ShotObject>(bullet, "m_reflectCount", I(0, 0, 0, 1), "m_id", id), 0, 0); }
             var shot = Shot(3);
             shot.Fire(new Vector2(1, 2), 0);
             shot.Fire(new Vector2(1, 1), 0);
@@ -338,8 +320,8 @@ namespace Game.Tests
             Load();
             var foe = Prefab("Foe", "Enemy");
             Circle(foe, "Enemy", 0.2f);
-            var target = Spawn(Add<Enemy>(foe, "m_life", 100f).gameObject, 1, 1).GetComponent<Enemy>();
-            var late = Spawn(Bullet<Bullet>("EBullet", "m_waitTime", 0.5f), -1, 0).GetComponent<Bullet>();
+            var target = Spawn(Add<Enemy>(foe, "m_life", 100f), 1, 1);
+            var late = Spawn(Bullet<Bullet>("EBullet", "m_waitTime", 0.5f).GetComponent<Bullet>(), -1, 0);
             late.shotAngle = 90;
             Step(31);
             Assert.Equal(0, late.position.y, 3);
@@ -365,9 +347,7 @@ namespace Game.Tests
         public void MagicShotForgetsBulletsThatAreGoneAndChangesTheRestInTime()
         {
             Load();
-            var fresh = Bullet<Bullet>();
-            fresh.name = "B_New";
-            var magic = Spawn(Shot<MagicShot>(Bullet<Bullet>(), "m_bulletSpeed", F(3), "m_bulletChangeTime", F(1), "m_newBulletPrefab", fresh, "m_newBulletSpeed", F(0.5f)).gameObject, 0, 1).GetComponent<MagicShot>();
+            var magic = Spawn(Shot<MagicShot>(Bullet<Bullet>(), "m_bulletSpeed", F(3), "m_bulletChangeTime", F(1), "m_newBulletPrefab", Named("New"), "m_newBulletSpeed", F(0.5f)), 0, 1);
             magic.Fire(new Vector2(0, 1), 0);
             magic.Fire(new Vector2(0, 3.5f), 90);
             magic.Fire(new Vector2(0, 1), 180);

@@ -3,9 +3,11 @@
 // hold them. Spawn() instantiates a prefab in play, as a Spawner does.
 using System;
 using System.Linq;
+using System.Reflection;
 using CollisionDetection;
 using Shot;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -20,18 +22,13 @@ namespace Game.Tests
         public static void Load(GameManager.DifficultyMode difficulty = GameManager.DifficultyMode.Normal)
         {
             StageScene.Boot();
-            StageScene.Register(s => ((GameObject[])Field(s, "m_stage_Prefabs"))[0] = Host.Prefab("Empty"));
+            StageScene.Register(s => ((GameObject[])typeof(Scene.Stage).GetField("m_stage_Prefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s))[0] = Host.Prefab("Empty"));
             gm.difficulty = difficulty;
             Host.LoadScene("Stage");
             Host.Step();
             gm.autoShot = false;
             gm.randomSeed = 1;
             PFBullet.Freeze = false;
-        }
-
-        static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
         }
 
         public static T Add<T>(GameObject go, params object[] fields) where T : Component
@@ -64,6 +61,14 @@ namespace Game.Tests
             return go;
         }
 
+        /// <summary>An enemy bullet prefab named "B_" + name, whose bullets Fired(name) finds.</summary>
+        public static GameObject Named(string name, params object[] fields)
+        {
+            var go = Bullet<global::Bullet>("EBullet", fields);
+            go.name = "B_" + name;
+            return go;
+        }
+
         /// <summary>A shot prefab firing the bullet prefab given.</summary>
         public static T Shot<T>(GameObject bullet, params object[] fields) where T : ShotObject
         {
@@ -79,9 +84,7 @@ namespace Game.Tests
         public static T Trigger<T>(float x, float y, params object[] fields) where T : TriggerObject
         {
             var go = Prefab(typeof(T).Name);
-            var bullet = Bullet<global::Bullet>();
-            bullet.name = "B_" + typeof(T).Name;
-            var shot = Add<ShotObject>(go, "m_bulletPrefab", bullet, "m_bulletSpeed", F(0));
+            var shot = Add<ShotObject>(go, "m_bulletPrefab", Named(typeof(T).Name), "m_bulletSpeed", F(0));
             Add<T>(go, "m_shot", shot, "m_shotDelay", F(0.2f), "m_shotAngle", F(10, 20, 30, 40));
             for (int i = 0; i < fields.Length; i += 2) StageScene.Set(go.GetComponent<T>(), (string)fields[i], fields[i + 1]);
             return Spawn(go, x, y).GetComponent<T>();
@@ -100,10 +103,25 @@ namespace Game.Tests
             return (GameObject)UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity);
         }
 
+        /// <summary>Spawns the prefab that holds the component; returns the clone's.</summary>
+        public static T Spawn<T>(T prefab, float x, float y) where T : Component
+        {
+            return Spawn(prefab.gameObject, x, y).GetComponent<T>();
+        }
+
+        public static object[] With(object[] fields, params object[] more) { return fields.Concat(more).ToArray(); }
+
         /// <summary>The live bullets of the scene, in the order they were made.</summary>
         public static global::Bullet[] Bullets()
         {
             return GameObject.FindGameObjectsWithTag("Bullet").Select(b => b.GetComponent<global::Bullet>()).Where(b => b != null).ToArray();
+        }
+
+        /// <summary>Asserts that a position (or the object's) lies within the distance given of (x, y).</summary>
+        public static void Near(float x, float y, object at, float within = 0.05f)
+        {
+            var p = at is GameObject g ? g.transform.position : at is Component c ? c.transform.position : (Vector3)at;
+            Assert.True(Vector2.Distance(new Vector2(x, y), p) <= within, "expected (" + x + ", " + y + "), got " + p.x + ", " + p.y);
         }
 
         public static DifficultyParamsFloat F(float e, float n, float h, float l) { return new DifficultyParamsFloat(e, n, h, l); }

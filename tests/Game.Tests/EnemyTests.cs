@@ -31,16 +31,14 @@ namespace Game.Tests
         static GameObject Weapon(string name = "Weapon", GameObject parent = null)
         {
             var weapon = Prefab(name, "Untagged", parent);
-            var bullet = Bullet<Bullet>("EBullet", "m_speed", 0f);
-            bullet.name = "B_Gun";
-            Add<TriggerObject>(weapon, "m_shot", Add<ShotObject>(weapon, "m_bulletPrefab", bullet, "m_bulletSpeed", F(0)), "m_shotDelay", F(0.25f));
+            Add<TriggerObject>(weapon, "m_shot", Add<ShotObject>(weapon, "m_bulletPrefab", Named("Gun"), "m_bulletSpeed", F(0)), "m_shotDelay", F(0.25f));
             return weapon;
         }
 
         static GameObject EnemyPrefab(float life, params object[] fields)
         {
             var enemy = Prefab("Enemy", "Enemy");
-            Add<Enemy>(enemy, new object[] { "m_life", life, "m_score", 500 }.Concat(fields).ToArray());
+            Add<Enemy>(enemy, With(new object[] { "m_life", life, "m_score", 500 }, fields));
             Circle(enemy, "Enemy", 0.2f);
             return enemy;
         }
@@ -75,11 +73,6 @@ namespace Game.Tests
             Assert.InRange(StageScene.StepUntil(() => !leaving, 60), 8, 14);
             Assert.Equal(520, gm.score);
             Assert.Empty(enemies);
-        }
-
-        static void Near(float x, float y, GameObject go, float within = 0.05f)
-        {
-            Assert.True(Vector2.Distance(new Vector2(x, y), go.transform.position) <= within, "expected (" + x + ", " + y + "), got " + go.transform.position.x + ", " + go.transform.position.y);
         }
 
         [Fact]
