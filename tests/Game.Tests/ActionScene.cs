@@ -31,12 +31,7 @@ namespace Game.Tests
         }
 
         /// <summary>Adds a component and sets its serialized fields by name, value, name, value...</summary>
-        protected static T Add<T>(GameObject go, params object[] fields) where T : Component
-        {
-            var c = go.AddComponent<T>();
-            for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
-            return c;
-        }
+        protected static T Add<T>(GameObject go, params object[] fields) where T : Component { return StageScene.Add<T>(go, fields); }
 
         /// <summary>An action run by a composite rather than registered on its own.</summary>
         protected static T Child<T>(GameObject go, params object[] fields) where T : ActionBase

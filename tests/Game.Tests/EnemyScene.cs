@@ -31,12 +31,7 @@ namespace Game.Tests
             PFBullet.Freeze = false;
         }
 
-        public static T Add<T>(GameObject go, params object[] fields) where T : Component
-        {
-            var c = go.AddComponent<T>();
-            for (int i = 0; i < fields.Length; i += 2) StageScene.Set(c, (string)fields[i], fields[i + 1]);
-            return c;
-        }
+        public static T Add<T>(GameObject go, params object[] fields) where T : Component { return StageScene.Add<T>(go, fields); }
 
         /// <summary>A prefab (or a prefab part under parent) with the tag given.</summary>
         public static GameObject Prefab(string name, string tag = "Untagged", GameObject parent = null)

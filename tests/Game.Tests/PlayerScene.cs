@@ -20,12 +20,6 @@ namespace Game.Tests
 
         static T Set<T>(T target, string field, object value) { return StageScene.Set(target, field, value); }
 
-        static T Get<T>(object target, string field)
-        {
-            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-            return (T)target.GetType().GetField(field, any).GetValue(target);
-        }
-
         /// <summary>A prefab with the given Bullet class, its collider on layer (radius r).</summary>
         public static GameObject Bullet(string name, Type type, string layer, float r = 0.05f, params object[] fields)
         {
@@ -87,7 +81,7 @@ namespace Game.Tests
         {
             var go = StageScene.Player(name, weapon);
             var w = go.GetComponent<Weapon>();
-            foreach (var shot in new[] { "Main", "Normal", "Slow" }) Get<GameObject>(w, "m_" + shot.ToLower() + "BulletPrefab").name = shot;
+            foreach (var shot in new[] { "Main", "Normal", "Slow" }) EngineTest.Get<GameObject>(w, "m_" + shot.ToLower() + "BulletPrefab").name = shot;
             var drop = Host.Prefab("DeathDrop");
             Set(drop.AddComponent<Drop>(), "m_dropItemsPrefab", new[] { Item(typeof(PowerItem)), Item(typeof(PowerItem)) });
             Set(Set(Set(go.GetComponent<PlayerController>(), "m_bombPrefab", bomb), "m_deathDropPrefab", drop), "m_moveRangeLeftTop", new Vector2(-2, 2));
@@ -105,7 +99,7 @@ namespace Game.Tests
             StageScene.Boot();
             StageScene.Register(s =>
             {
-                Get<GameObject[]>(s, "m_stage_Prefabs")[0] = StageScene.StagePrefab("Empty");
+                EngineTest.Get<GameObject[]>(s, "m_stage_Prefabs")[0] = StageScene.StagePrefab("Empty");
                 var spawner = (PlayerSpawner)UnityEngine.Object.FindObjectOfType(typeof(PlayerSpawner));
                 var huuin = Host.Prefab("MusouHuuinCreator");
                 var creator = huuin.AddComponent<MusouHuuinCreator>();

@@ -1,7 +1,7 @@
-using System.Reflection;
 using BelriTia;
 using UnityEngine;
 using UnityEngine.UI;
+using static Game.Tests.EngineTest;
 
 namespace Game.Tests
 {
@@ -18,13 +18,6 @@ namespace Game.Tests
         public const string Empty = "---- ---- ---- --/--/--/--:--:--";
 
         static Text Label(string name, GameObject parent, bool prefab = false) { return StageScene.Ui(name, parent, prefab).AddComponent<Text>(); }
-
-        public static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
-
-        public static T Get<T>(object target, string field)
-        {
-            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
 
         public static bool Fading { get { return Get<bool>(SceneManager.Instance, "m_isFade"); } }
 

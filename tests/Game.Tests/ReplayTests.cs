@@ -16,7 +16,7 @@ namespace Game.Tests
 
         string File0 { get { return Path.Combine(dataPath, "BridavoTH01", "Replay", Slots[0] + ".replay"); } }
 
-        static Text[] Labels(Scene.Replay replay) { return ReplayScene.Get<Text[]>(replay, "m_replayButtonTexts"); }
+        static Text[] Labels(Scene.Replay replay) { return Get<Text[]>(replay, "m_replayButtonTexts"); }
 
         // Shoots and moves right, then moves up slowly: 50 frames of play.
         static void ShortRun()
@@ -58,8 +58,8 @@ namespace Game.Tests
 
         static Vector3 RunOut()
         {
-            var stage = ReplayScene.Find<Scene.Stage>();
-            StageScene.StepUntil(() => ReplayScene.Get<object>(stage, "m_gameUpdate") == null, 3000);
+            var stage = Find<Scene.Stage>();
+            StageScene.StepUntil(() => Get<object>(stage, "m_gameUpdate") == null, 3000);
             return gm.playerTransform.position;
         }
 
@@ -68,7 +68,7 @@ namespace Game.Tests
         {
             var end = BootAndRecord(0, "ACE", ShortRun);
 
-            Assert.Equal("リプレイ保存", ReplayScene.Get<Text>(Find<Scene.Replay>(), "m_titleText").text);
+            Assert.Equal("リプレイ保存", Get<Text>(Find<Scene.Replay>(), "m_titleText").text);
             int frames = recorder.replayData.frameDataList.Count;
             Assert.InRange(frames, 50, 100);
             Assert.Equal(308 + 16 * frames, new FileInfo(File0).Length);
@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.Equal(new[] { Empty, label, Empty }, Array.ConvertAll(Labels(Find<Scene.Replay>()), t => t.text));
 
             var replay = OpenFromTitle();
-            Assert.Equal("リプレイデータ", ReplayScene.Get<Text>(replay, "m_titleText").text);
+            Assert.Equal("リプレイデータ", Get<Text>(replay, "m_titleText").text);
             Assert.Equal(new[] { Empty, label, Empty }, Array.ConvertAll(Labels(replay), t => t.text));
             Assert.Equal("TitleBGM", SoundPlayer.Instance.audioBGM.clip.name);
 
@@ -127,21 +127,21 @@ namespace Game.Tests
             gm.difficulty = GameManager.DifficultyMode.Easy;
 
             replay.OnButton(0);
-            var menu = ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu");
+            var menu = Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu");
             Assert.True(menu.gameObject.activeSelf);
-            Assert.Equal(new[] { true, true, false, false, false, false }, Array.ConvertAll(ReplayScene.Get<GameObject[]>(menu, "m_buttons"), b => b.activeSelf));
+            Assert.Equal(new[] { true, true, false, false, false, false }, Array.ConvertAll(Get<GameObject[]>(menu, "m_buttons"), b => b.activeSelf));
             menu.OnStageSelectButton(0);
             StageScene.StepUntil(() => Host.activeScene == "NowLoading");
             StepUntilScene("Stage");
             Assert.Equal(new object[] { GameManager.Charactor.Marisa, GameManager.DifficultyMode.Hard, 0, "Marisa(Clone)" },
                 new object[] { gm.charactor, gm.difficulty, gm.nowStageIndex, gm.playerObj.name });
-            Assert.True(ReplayScene.Get<GameObject>(GameUI.Instance, "m_replayUIObject").activeSelf);
+            Assert.True(Get<GameObject>(GameUI.Instance, "m_replayUIObject").activeSelf);
 
             Assert.Equal(end, RunOut());
             Assert.Equal(1, gm.nowStageIndex);
-            Assert.Equal(frames, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Equal(frames, Get<int>(recorder, "m_frameCursor"));
             Settle("GameOver");
-            Assert.False(ReplayScene.Get<GameObject>(Find<Scene.GameOver>(), "m_replaySaveButtonObject").activeSelf);
+            Assert.False(Get<GameObject>(Find<Scene.GameOver>(), "m_replaySaveButtonObject").activeSelf);
             Find<Scene.GameOver>().OnNextButton();
             Settle("Replay");
         }
@@ -172,7 +172,7 @@ namespace Game.Tests
             bytes[7] = 1;
             File.WriteAllBytes(File0, bytes);
             replay = OpenFromTitle();
-            var menu = ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu");
+            var menu = Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu");
             replay.OnButton(0);
             Assert.StartsWith("古いバージョンのファイルです。", Find<YesNoDialog>().message);
             Find<YesNoDialog>().OnNoButton();
@@ -191,10 +191,10 @@ namespace Game.Tests
             var second = recorder.replayData.frameDataList[snapshot.framePosition];
             var replay = OpenFromTitle();
             replay.OnButton(0);
-            ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").OnStageSelectButton(1);
+            Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").OnStageSelectButton(1);
             StepUntilScene("Stage");
             Assert.Equal(1, gm.nowStageIndex);
-            Assert.Equal(snapshot.framePosition + 1, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Equal(snapshot.framePosition + 1, Get<int>(recorder, "m_frameCursor"));
             Assert.Equal(new Vector3(second.posX, second.posY, 0), gm.playerTransform.position);
             Assert.Equal(new[] { snapshot.life, snapshot.bomb, snapshot.power }, new[] { gm.player.life, gm.player.bombCount, gm.player.shotPower });
             Assert.Equal("Stage2BGM", SoundPlayer.Instance.audioBGM.clip.name);
@@ -203,11 +203,11 @@ namespace Game.Tests
             ui.OnReplaySpeedUp();
             ui.OnReplaySpeedUp();
             Step();
-            Assert.Equal(snapshot.framePosition + 3, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Equal(snapshot.framePosition + 3, Get<int>(recorder, "m_frameCursor"));
             for (int i = 0; i < 3; ++i) ui.OnReplaySpeedDown();
-            Assert.Equal("Speed:0", ReplayScene.Get<Text>(ui, "m_replaySpeedText").text);
+            Assert.Equal("Speed:0", Get<Text>(ui, "m_replaySpeedText").text);
             Step(4);
-            Assert.Equal(snapshot.framePosition + 5, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Equal(snapshot.framePosition + 5, Get<int>(recorder, "m_frameCursor"));
             Assert.Equal(end, RunOut());
         }
 
@@ -232,11 +232,11 @@ namespace Game.Tests
             {
                 var replay = OpenFromTitle();
                 replay.OnButton(slot);
-                Assert.False(ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").gameObject.activeSelf);
+                Assert.False(Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").gameObject.activeSelf);
                 Settle("Stage");
                 RunOut();
                 Assert.Equal(stage, gm.nowStageIndex);
-                Assert.Equal(recorder.replayData.frameDataList.Count, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+                Assert.Equal(recorder.replayData.frameDataList.Count, Get<int>(recorder, "m_frameCursor"));
                 Settle("GameOver");
                 Find<Scene.GameOver>().OnNextButton();
                 Settle("Replay");
@@ -253,7 +253,7 @@ namespace Game.Tests
             StageScene.Register(s =>
             {
                 StageScene.Set(Find<PlayerSpawner>(), "m_life", 1);
-                ReplayScene.Get<GameObject[]>(s, "m_stage_Prefabs")[0] = StageScene.StagePrefab("Rammer", StageScene.Spawner(0.1f, 0.1f, false, StageScene.Enemy(100000)));
+                Get<GameObject[]>(s, "m_stage_Prefabs")[0] = StageScene.StagePrefab("Rammer", StageScene.Spawner(0.1f, 0.1f, false, StageScene.Enemy(100000)));
             });
             gm.autoShot = false;
             Record(0, "D", () =>
@@ -267,11 +267,11 @@ namespace Game.Tests
             });
             var replay = OpenFromTitle();
             replay.OnButton(0);
-            ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").OnStageSelectButton(0);
+            Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").OnStageSelectButton(0);
             StepUntilScene("Stage");
             StageScene.StepUntil(() => gm.gameOverFlag);
             Assert.Equal(0f, gm.player.life);
-            Assert.Equal(recorder.replayData.frameDataList.Count, ReplayScene.Get<int>(recorder, "m_frameCursor"));
+            Assert.Equal(recorder.replayData.frameDataList.Count, Get<int>(recorder, "m_frameCursor"));
             Assert.Null(Find<GameOverMenu>());
             Assert.False(gm.isPose);
             Settle("GameOver");
@@ -301,7 +301,7 @@ namespace Game.Tests
             replay.OnButton(1);
             Step(60);
             Assert.Equal("Replay", Host.activeScene);
-            Assert.False(ReplayScene.Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").gameObject.activeSelf);
+            Assert.False(Get<Scene.ReplayStageSelectMenu>(replay, "m_stageSelectMenu").gameObject.activeSelf);
         }
     }
 }

@@ -45,19 +45,19 @@ namespace Game.Tests
         }
 
         /// <summary>Sets a field as the inspector would (a type sets a static field).</summary>
-        protected static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value)
         {
             var type = target as Type ?? target.GetType();
             Field(type, field).SetValue(target is Type ? null : target, value);
         }
 
-        protected static T Get<T>(object target, string field)
+        public static T Get<T>(object target, string field)
         {
             var type = target as Type ?? target.GetType();
             return (T)Field(type, field).GetValue(target is Type ? null : target);
         }
 
-        protected static T Find<T>() where T : UnityEngine.Object
+        public static T Find<T>() where T : UnityEngine.Object
         {
             return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
         }

@@ -42,7 +42,8 @@ namespace Game.Tests
             throw new ArgumentException(target.GetType() + " has no field " + field);
         }
 
-        static T Add<T>(GameObject go, params object[] fields) where T : Component
+        /// <summary>Adds a component and sets its serialized fields by name, value, name, value...</summary>
+        public static T Add<T>(GameObject go, params object[] fields) where T : Component
         {
             var c = go.AddComponent<T>();
             for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
@@ -86,16 +87,12 @@ namespace Game.Tests
             var sound = SoundPlayer.Instance;
             var names = new List<string> { "ExtraBGM", "ExtraBossBGM" };
             for (int i = 1; i <= 6; ++i) { names.Add("Stage" + i + "BGM"); names.Add("Stage" + i + "BossBGM"); }
-            foreach (var n in names) ((Dictionary<string, AudioClip>)Get(sound, "m_bgmMap"))[n] = new AudioClip { name = n };
+            foreach (var n in names) (EngineTest.Get<Dictionary<string, AudioClip>>(sound, "m_bgmMap"))[n] = new AudioClip { name = n };
             foreach (var n in "SelectSE ItemGetSE PlayerDeathSE GrazeSE ExtendSE EnemyBombSE BossDeathSE EnemyDeathSE EnemyShot1SE".Split(' '))
-                ((Dictionary<string, AudioClip>)Get(sound, "m_seMap"))[n] = new AudioClip { name = n };
+                (EngineTest.Get<Dictionary<string, AudioClip>>(sound, "m_seMap"))[n] = new AudioClip { name = n };
             Host.Step();
         }
 
-        static object Get(object target, string field)
-        {
-            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
 
         /// <summary>An enemy that drifts down (Action.MoveBy) and dies to player shots.</summary>
         public static GameObject Enemy(float life = 1)
