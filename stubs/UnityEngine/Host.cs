@@ -245,7 +245,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) mb.m_coroutines.Clear();
                 c.m_destroyed = true;
             }
-            go.transform.Unlink();
+            go.transform.Link(null);
             go.m_destroyed = true;
             s_objects.Remove(go);
         }

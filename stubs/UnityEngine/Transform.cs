@@ -116,8 +116,6 @@ namespace UnityEngine
             src.m_children.Clear();
             src.m_parent = null;
         }
-
-        internal void Unlink() { Link(null); }
     }
 
     public sealed class RectTransform : Transform

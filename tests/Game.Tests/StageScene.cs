@@ -16,7 +16,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Action;
 using BelriTia;
 using CollisionDetection;
@@ -34,12 +33,8 @@ namespace Game.Tests
         /// <summary>Sets a serialized field (declared on the type or a base) as the inspector would.</summary>
         public static T Set<T>(T target, string field, object value)
         {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return target; }
-            }
-            throw new ArgumentException(target.GetType() + " has no field " + field);
+            EngineTest.Set(target, field, value);
+            return target;
         }
 
         /// <summary>Adds a component and sets its serialized fields by name, value, name, value...</summary>
