@@ -784,17 +784,18 @@ public class GameManager : Singleton<GameManager>
 
 	/// <summary>
 	/// Inserts newRank above the first entry it strictly beats, then reinserts the displaced entry
-	/// the same way, so every lower entry shifts down one and the last one drops off. Returns the
-	/// new entry's index, or -1 if it beats none. Recursion goes at most as deep as the list is
-	/// long, and every entry must be non-null.
+	/// from the next place on, so every lower entry shifts down one and the last one drops off.
+	/// Returns the new entry's index, or -1 if it beats none. Recursion goes at most as deep as the
+	/// list is long, and every entry must be non-null.
 	/// </summary>
-	private int _UpdateRanking(RankingData newRank,RankingData[] rank)
+	private int _UpdateRanking(RankingData newRank,RankingData[] rank,int start = 0)
 	{
 		RankingData data;
-		for(int i=0; i < rank.Length; i++)
+		for(int i=start; i < rank.Length; i++)
 		{
-			// An equal score never displaces, so a tie lands below the existing entry.
-			if(newRank.score > rank[i].score)
+			// An equal score never displaces, so a tie lands below the existing entry; a displaced
+			// entry (start above 0) takes the next place at once.
+			if(newRank.score > rank[i].score || start > 0)
 			{
 				// The array keeps its RankingData objects and only their fields are overwritten,
 				// so the old values must be copied out before rank[i] is changed.
@@ -815,7 +816,7 @@ public class GameManager : Singleton<GameManager>
 				rank[i].day = newRank.day;
 				rank[i].isClear = newRank.isClear;
 
-				_UpdateRanking(data,rank);
+				_UpdateRanking(data,rank,i + 1);
 				return i;
 			}
 		}

@@ -51,8 +51,8 @@ public class Graze : MonoBehaviourEx {
   public override void HitStay(object o){
     GameObject obj = o as GameObject;
 
-    if(obj.tag == "Bullet" || obj.tag == "Laser"){
-      // Only the last bullet reported this frame is checked.
+    if((obj.tag == "Bullet" || obj.tag == "Laser") && obj.GetComponent<Bullet>().GetFlags(Bullet.BulletFlags.GrazeEnable)){
+      // Only a bullet that can still be grazed is kept, so one already grazed hides no other.
       m_hitBullet = obj.GetComponent<Bullet>();
       m_hit = true;
     }

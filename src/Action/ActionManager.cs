@@ -22,6 +22,7 @@ namespace Action
 
         public void AddAction(ActionBase action)
         {
+            m_removeList.Remove(action);
             m_addList.AddLast(action);
         }
 
@@ -42,8 +43,8 @@ namespace Action
     
         public void Update(float deltaTime)
         {
-            // Adds are applied before removes, so an action both added and removed in the same
-            // frame ends up removed.
+            // Adds are applied before removes: an add drops a removal queued before it, so only a
+            // removal queued after the add wins.
             foreach(ActionBase action in m_addList)
             {
                 if (m_actionList.Contains(action))

@@ -47,9 +47,7 @@ namespace Action
 
                 if (m_child)
                 {
-                    // With worldPositionStays false the spawned object keeps its local values, so
-                    // the spawn position is read relative to this transform.
-                    obj.transform.SetParent(transform, false);
+                    obj.transform.SetParent(transform, true);
                 }
 
                 return false;

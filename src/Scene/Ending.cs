@@ -98,9 +98,11 @@ namespace Scene
 
             if (m_talkList.Count > 0)
             {
-                // The first line's sprite is not set here. The image keeps whatever the scene
-                // holds until the first Next press.
                 m_talkText.text = m_talkList[m_index].m_name + "\n" + m_talkList[m_index].m_talk;
+                if (m_talkList[m_index].m_imageID >= 0)
+                {
+                    m_image.sprite = m_sprite[m_talkList[m_index].m_imageID];
+                }
             }
 
             TalkData talk2 = new TalkData ();

@@ -24,6 +24,7 @@ namespace Scene
             //タッチの大きさ
             m_touchScaleSlider.value = m_config.touchScale;
             m_touchScaleNumText.text = m_touchScaleSlider.value.ToString("0.0");
+            m_language.value = (int)m_config.language;
         }
 
         public void OnTouchScale()

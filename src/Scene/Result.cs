@@ -115,6 +115,10 @@ namespace Scene {
 							m_rankPanel.m_charactor.text += "さとり\n";
 					}
 						break;
+					case (int)GameManager.Charactor.Koisi: {
+							m_rankPanel.m_charactor.text += "こいし\n";
+					}
+						break;
 					default: {
 							m_rankPanel.m_charactor.text += "Unknown\n";
 					}

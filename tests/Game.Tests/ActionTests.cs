@@ -303,6 +303,40 @@ namespace Game.Tests
             Assert.False(Listed(move));
         }
 
+        [Fact]
+        public void ARunBeforeAnEndedActionLeavesTheListRestartsItButADestroyAfterItWins()
+        {
+            GameObject mover = null, doomed = null;
+            MoveBy move = null, gone = null;
+            Scene(() =>
+            {
+                move = Add<MoveBy>(mover = Obj(), "m_position", new Vector3(1, 0, 0), "m_time", 0.1f);
+                gone = Add<MoveBy>(doomed = Obj(), "m_position", new Vector3(1, 0, 0), "m_time", 0.1f);
+            });
+            Step(8);  // ended on step 7, removal queued on step 8
+            move.Run();
+            gone.Run();
+            Object.Destroy(doomed);
+            Step(7);
+            At(mover.transform.position, 2, 0);
+            Assert.Equal(1, Running);
+        }
+
+        [Fact]
+        public void CreateMakesAChildAtTheOffsetOrWorldPlaceItIsGiven()
+        {
+            GameObject near = null, far = null;
+            var bullet = Host.Prefab("Bullet");
+            Scene(() =>
+            {
+                Add<Create>(near = Obj(1, 1), "m_waitTime", 0.1f, "m_prefab", bullet, "m_child", true, "m_nowPosition", true, "m_position", new Vector3(0, 1, 0));
+                Add<Create>(far = Obj(5, 5), "m_waitTime", 0.1f, "m_prefab", bullet, "m_child", true, "m_position", new Vector3(3, 4, 0));
+            });
+            Step(7);
+            At(near.transform.GetChild(0).position, 1, 2);
+            At(far.transform.GetChild(0).position, 3, 4);
+        }
+
         static object Frames(Sprite a, float delayA, Sprite b, float delayB)
         {
             var type = typeof(SpriteAnimation).GetNestedType("FrameData", System.Reflection.BindingFlags.NonPublic);

@@ -165,7 +165,7 @@ namespace Game.Tests
             var boss = gm.nowBoss;
             var counts = gm.nowDifficultyStageData.spellcard;
             Assert.True(gm.bossFlag && boss);
-            Assert.Equal("Stage 2 Card 1", SpellName);
+            Assert.Equal("Stage 2 Card 2", SpellName);
             Assert.Equal(2 - 0.0166f, boss.timeLimit, 4);
 
             // The first card falls with time left: its score, the time share of it, and four
@@ -180,7 +180,7 @@ namespace Game.Tests
             Assert.InRange(gm.score - score - (10 + 1000 + (int)(left / 2 * 1000) + 4000), -1, 1);
             Assert.Equal(new[] { 1, 1 }, new[] { counts[3].challangeCount, counts[3].clearCount });
             Assert.Equal(1, Items);
-            Assert.Equal("Stage 2 Card 2", SpellName);
+            Assert.Equal("Stage 2 Card 3", SpellName);
             Step();
             Assert.Empty(Fired("Gun"));
 
@@ -189,7 +189,7 @@ namespace Game.Tests
             Hit(boss, 50);
             Step(2);
             Assert.Equal(100f, boss.GetLife());
-            Assert.Equal(58, StageScene.StepUntil(() => SpellName == "Stage 2 Card 3"));
+            Assert.Equal(58, StageScene.StepUntil(() => SpellName == "Stage 3 Card 1"));
             Assert.Equal(new[] { 1, 0, 2 }, new[] { counts[4].challangeCount, counts[4].clearCount, Items });
             Assert.Equal(10 + 2000, gm.score - score);
 

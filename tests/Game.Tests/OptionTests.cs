@@ -195,6 +195,15 @@ namespace Game.Tests
             Get<Dropdown>(page, "m_language").value = 1;
             page.OnChangeValue_Language(1);
             Assert.Equal(ConfigData.Language.English, Config.language);
+
+            // Options opened again show the language chosen.
+            Host.LoadScene("Option");
+            Step();
+            scene.option.OnTabButton(1);
+            Step();
+            scene.settings.OnNextButton();
+            Step();
+            Assert.Equal(1, Get<Dropdown>(scene.language, "m_language").value);
         }
 
         [Fact]

@@ -211,6 +211,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGrazedBulletHidesNoOtherBulletInTheGrazeArea()
+        {
+            var p = Load();
+            PlayerScene.EnemyShot(p.transform.position + new Vector3(0.2f, 0, 0));
+            PlayerScene.EnemyShot(p.transform.position - new Vector3(0.2f, 0, 0));
+            Step(60);
+            Assert.Equal(2, gm.grazeCount);
+        }
+
+        [Fact]
         public void ItemsPopAndFallWithNoPlayerInTheProjectsTestScene()
         {
             Host.RegisterScene("Test", () => new GameObject("update").AddComponent<Test.TestUpdate>());

@@ -107,6 +107,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHigherScoreKeepsTwoEqualScoresBelowItInTheirOrder()
+        {
+            GM.difficulty = GameManager.DifficultyMode.Hard;
+            foreach (var (name, score) in new[] { ("Ann", 75000), ("Bo", 75000), ("Cy", 90000) })
+            {
+                GM.score = score;
+                GM.saveData.hardMode.ranking[GM.UpdateRanking()].name = name;
+            }
+            Assert.Equal(new[] { "Cy", "Ann", "Bo", "User" }, GM.saveData.hardMode.ranking.Take(4).Select(r => r.name));
+        }
+
+        [Fact]
         public void RunResultRanksTheNamedScoreAndUnlocksTheClear()
         {
             Boot();
@@ -170,6 +182,7 @@ namespace Game.Tests
             top.year = 2026;
             top.month = 3;
             top.day = 9;
+            GM.saveData.easyMode.ranking[1].charactorID = (int)GameManager.Charactor.Koisi;
             GM.saveData.easyMode.spellcard[1].challangeCount = 4;
             GM.saveData.easyMode.spellcard[1].clearCount = 1;
             GM.saveData.extraMode.spellcard[25].challangeCount = 2;
@@ -180,6 +193,7 @@ namespace Game.Tests
             Assert.Equal("Easy Mode Rank", ranks.m_titleText.text);
             Assert.Equal(new[] { "01", "Top", "50000", "2026/03/09", "さとり" },
                 new[] { ranks.m_number, ranks.m_name, ranks.m_score, ranks.m_date, ranks.m_charactor }.Select(t => Line(t, 0)));
+            Assert.Equal("こいし", Line(ranks.m_charactor, 1));
             Assert.Equal("50", Line(ranks.m_number, 49));
             Assert.Equal(new[] { "????", "Stage 1 Boss" }, new[] { Line(spells.m_name, 0), Line(spells.m_name, 1) });
             Assert.Equal(new[] { "0/0", "1/4" }, new[] { Line(spells.m_state, 0), Line(spells.m_state, 1) });
@@ -239,6 +253,7 @@ namespace Game.Tests
             var talk = Get<Text>(ending, "m_talkText");
             var staffRoll = Get<Animator>(ending, "m_animator");
             Assert.StartsWith("Reimu\n", talk.text);
+            Assert.Equal("Reimu", Get<Image>(ending, "m_image").sprite.name);
             ending.OnNextButton();
             Assert.StartsWith("Marisa\n", talk.text);
             Assert.Equal("Marisa", Get<Image>(ending, "m_image").sprite.name);
