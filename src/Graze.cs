@@ -51,10 +51,13 @@ public class Graze : MonoBehaviourEx {
   public override void HitStay(object o){
     GameObject obj = o as GameObject;
 
-    if((obj.tag == "Bullet" || obj.tag == "Laser") && obj.GetComponent<Bullet>().GetFlags(Bullet.BulletFlags.GrazeEnable)){
+    if(obj.tag == "Bullet" || obj.tag == "Laser"){
       // Only a bullet that can still be grazed is kept, so one already grazed hides no other.
-      m_hitBullet = obj.GetComponent<Bullet>();
-      m_hit = true;
+      Bullet bullet = obj.GetComponent<Bullet>();
+      if(bullet.GetFlags(Bullet.BulletFlags.GrazeEnable)){
+        m_hitBullet = bullet;
+        m_hit = true;
+      }
     }
   }
 	
