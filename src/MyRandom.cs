@@ -56,7 +56,7 @@ public class MyRandom
   ///
   public int GetInt(int limit){
 	  // Scales to 0 to limit-1 using long math; for example a draw of 16384 with limit 10 gives 5.
-	  return (int)((GetInt()*limit)/(LCRAND_MAX+1L));
+	  return (int)((GetInt()*(long)limit)/(LCRAND_MAX+1L));
   }
 
   /// <summary>

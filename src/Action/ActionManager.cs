@@ -69,7 +69,7 @@ namespace Action
             // pause.
             foreach(ActionBase action in m_actionList)
             {
-                if (action.gameObject.activeSelf)
+                if (action.gameObject.activeInHierarchy)
                 {
                     action.ActionUpdate(deltaTime);
                 }

@@ -22,6 +22,11 @@ namespace Action
             }
         }
 
+        public override void Reset()
+        {
+            m_timeCount = 0;
+        }
+
         /// <summary>
         /// Counts up to m_waitTime, then sets the target active or inactive once and finishes.
         /// </summary>

@@ -25,6 +25,11 @@ namespace Action
             }
         }
 
+        public override void Reset()
+        {
+            m_timeCount = 0;
+        }
+
         public override bool RunAction(float deltaTime)
         {
             m_timeCount += deltaTime;

@@ -39,6 +39,10 @@ namespace Action
         protected override void Awake()
         {
             base.Awake();
+            if (m_transform == null)
+            {
+                m_transform = GetComponent<Transform>();
+            }
             // An empty tag leaves the serialized target in place; a tag with no matching object
             // does the same.
             if (0 < m_targetTag.Length)

@@ -57,9 +57,8 @@ namespace Action
                 ret = false;
             }
             float t = (m_t * m_t * (3 - 2 * m_t));
-            // Each angle is blended on its own, so a start read back as 350 blending to 10 turns
-            // through 180 instead of 20 degrees.
-            Vector3 euler = m_start * (1.0f - t) + m_rotate * t;
+            // Each angle is blended on its own the short way round, so 350 to 10 turns through 0.
+            Vector3 euler = new Vector3(Mathf.LerpAngle(m_start.x, m_rotate.x, t), Mathf.LerpAngle(m_start.y, m_rotate.y, t), Mathf.LerpAngle(m_start.z, m_rotate.z, t));
             m_transform.localRotation = Quaternion.Euler(euler);
             return ret;
         }

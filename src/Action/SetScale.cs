@@ -28,12 +28,16 @@ namespace Action
             }
         }
 
+        public override void Reset()
+        {
+            m_timeCount = 0;
+        }
+
         public override bool RunAction(float deltaTime)
         {
             m_timeCount += deltaTime;
             if (m_timeCount >= m_waitTime)
             {
-                // Clearing here does the job of Reset, which this class does not override.
                 m_timeCount = 0;
                 m_transform.localScale = m_scale;
                 return false;

@@ -28,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void EasedActionsLandOnTheirEndsAfterTheirTime()
         {
-            GameObject to = null, by = null, bezier = null, bezierBy = null, rotTo = null, rotBy = null, scTo = null, scBy = null;
+            GameObject to = null, by = null, bezier = null, bezierBy = null, rotTo = null, rotShort = null, rotBy = null, scTo = null, scBy = null;
             Scene(() =>
             {
                 Add<MoveTo>(to = Obj(), "m_position", new Vector3(2, 0, 0));
@@ -36,6 +36,8 @@ namespace Game.Tests
                 Add<BezierTo>(bezier = Obj(0, 0, 5), "m_pointA", new Vector3(1, 2, 0), "m_pointB", new Vector3(2, 0, 0));
                 Add<BezierBy>(bezierBy = Obj(1, 1), "m_pointA", new Vector3(1, 2, 0), "m_pointB", new Vector3(2, 0, 0));
                 Add<RotateTo>(rotTo = Obj(), "m_rotate", new Vector3(0, 0, 90));
+                (rotShort = Obj()).transform.rotation = Quaternion.Euler(0, 0, 350);
+                Add<RotateTo>(rotShort, "m_rotate", new Vector3(0, 0, 10));
                 (rotBy = Obj()).transform.rotation = Quaternion.Euler(0, 0, 30);
                 Add<RotateBy>(rotBy, "m_rotate", new Vector3(0, 0, 45));
                 Add<ScaleTo>(scTo = Obj(), "m_scale", new Vector3(3, 3, 1));
@@ -46,15 +48,18 @@ namespace Game.Tests
             At(to.transform.position, 0.994f, 0);
             At(by.transform.position, 2, 3);
             At(bezier.transform.position, 0.996f, 1, 5);
+            // 350 to 10 turns the short way, through 0.
+            Assert.Equal(359.94f, rotShort.transform.rotation.eulerAngles.z, 1e-2);
             Step(31);
             At(to.transform.position, 2, 0);
             At(bezier.transform.position, 2, 0, 5);
             At(bezierBy.transform.position, 3, 1);
             Assert.Equal(90, rotTo.transform.rotation.eulerAngles.z, 1e-3);
+            Assert.Equal(10, rotShort.transform.rotation.eulerAngles.z, 1e-3);
             Assert.Equal(75, rotBy.transform.rotation.eulerAngles.z, 1e-3);
             At(scTo.transform.localScale, 3, 3, 1);
             At(scBy.transform.localScale, 2, 3, 1);
-            Assert.Equal(7, Running);
+            Assert.Equal(8, Running);
             Step(2);
             Assert.Equal(0, Running);
         }
@@ -73,8 +78,7 @@ namespace Game.Tests
                 Add<MoveDirectionRound>(round = Obj(), "m_dirAdd", 2f, "m_directions", new[] {
                     new MoveDirectionRound.Direction { m_direction = new Vector3(1, 0, 0), m_delay = 0.5f } });
                 Add<Rotation>(spin = Obj(), "m_speed", 90f, "m_repeat", false);
-                toTarget = Obj();
-                Add<MoveTarget>(toTarget, "m_transform", toTarget.transform, "m_targetTag", "target", "m_rotate", true, "m_speed", 6f, "m_range", new Vector2(2, 2));
+                Add<MoveTarget>(toTarget = Obj(), "m_targetTag", "target", "m_rotate", true, "m_speed", 6f, "m_range", new Vector2(2, 2));
             });
             Step(7);
             At(dirs.transform.position, 0.1162f, 0);
