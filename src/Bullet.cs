@@ -191,6 +191,7 @@ public class Bullet : MonoBehaviourEx {
         m_bulletFlags = bullet.m_bulletFlags;
 
         m_dir =  bullet.m_dir;
+        m_shotAngle = bullet.m_shotAngle;
         m_gravity = bullet.m_gravity;
         m_gravityAngle = bullet.m_gravityAngle;
         m_maxSpeed = bullet.m_maxSpeed;

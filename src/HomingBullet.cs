@@ -30,10 +30,8 @@ public class HomingBullet : Bullet {
 
     private void SearchEnemy() {
         if (m_enemyMgr.enemyList.Count > 0) {
-            EnemyBase enemy_ = m_enemyMgr.enemyList[0];
+            EnemyBase enemy_ = null;
 
-            // Starts from the first list entry, so that enemy can be the target even when it fails
-            // the filters below.
             float nearest = 9999f;
             float distance = 0f;
 

@@ -44,7 +44,7 @@ public class ReflectionBullet : Bullet
 				}
 			}
 			
-			if (m_reflectionY)
+			if (m_reflectionY && m_reflectOneTime)
 			{
 				if (m_transform.position.y > m_reflectionRange.y)
 				{
@@ -66,16 +66,16 @@ public class ReflectionBullet : Bullet
 		obj.transform.position = this.transform.position;
 		Bullet bullet = obj.GetComponent<Bullet>();
 		bullet.speed = speed;
-		// Mirrors the direction on every enabled axis, even the one not crossed.
+		// Mirrors the direction on each enabled axis whose bound was crossed.
 		Vector2 pos = this.direction; 
 
-		if (m_reflectionX)
+		if (m_reflectionX && Mathf.Abs(m_transform.position.x) > m_reflectionRange.x)
 		{
 			pos.x *= -1;
 		
 		}
 
-		if (m_reflectionY)
+		if (m_reflectionY && Mathf.Abs(m_transform.position.y) > m_reflectionRange.y)
 		{
 			pos.y *= -1;
 		}

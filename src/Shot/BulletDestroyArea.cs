@@ -14,9 +14,8 @@ namespace Shot {
         public override void HitStay(object o) {
             GameObject obj = o as GameObject;
 
-            // The tag is hardcoded here; m_targetTag is not used. Only bullets whose id equals
-            // this area's id are removed.
-            if (obj.tag == "Bullet") {
+            // Only bullets with m_targetTag whose id equals this area's id are removed.
+            if (obj.tag == m_targetTag) {
                 Bullet bullet = obj.GetComponent<Bullet>();
 
                 if (bullet.id == m_id) {

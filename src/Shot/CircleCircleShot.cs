@@ -33,8 +33,7 @@ namespace Shot
 
             for (int j = 0; j < cnt2; ++j)
             {
-                // Angle shared by one ring; the bullets' angle adds angle again, so the base
-                // direction counts twice.
+                // Angle shared by one ring, turned by the aim angle.
                 chokusa = degAngle2 * j + angle;
                 for (int i = 0; i < cnt1; ++i)
                 {
@@ -44,7 +43,7 @@ namespace Shot
                     y = Mathf.Sin(bulletAngle) * m_radius[m_difficulty] + pos.y;
 
 					// 弾を発射する
-					Bullet prefabBullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), angle + chokusa);
+					Bullet prefabBullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), chokusa);
                 }
             }
         }

@@ -45,8 +45,8 @@ namespace Shot
 			int shotCnt = m_shotCount[m_difficulty];
 			
 			Vector2 v = Vector2.zero;
-			// This uses the tagged object directly, so a missing or unfound tag fails here.
-			Vector2 sV = m_safetyTrans.position;
+			// With no tag or no tagged object, no bullet is held back.
+			Vector2 sV = m_safetyTrans != null ? (Vector2)m_safetyTrans.position : Vector2.zero;
 			
 			float sX = 0;
 			float sY = 0;
@@ -64,7 +64,7 @@ namespace Shot
 				sY = sV.y - v.y;
 				
 				//自機に近ければ弾を生成しない
-				if( ( sX * sX + sY * sY ) < m_space[m_difficulty] )
+				if( m_safetyTrans != null && ( sX * sX + sY * sY ) < m_space[m_difficulty] )
 				{
 					continue;
 				}

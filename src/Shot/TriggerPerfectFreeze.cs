@@ -71,10 +71,8 @@ namespace Shot
                         m_timeCount = 0;
 
                         m_soundPlayer.playSE(m_shotSEName);
-                        m_shot.Fire(m_transform.position, fireAngle + m_rotate);
+                        m_shot.Fire(m_transform.position, fireAngle + m_rapidRotate + m_rotate);
                         m_rapidRotate += m_rapidAngleShift[m_difficulty];
-                        // m_rapidRotate is accumulated and wrapped here, but the fire angle does
-                        // not read it.
                         if (m_rapidRotate >= 360.0f || m_rapidRotate <= -360.0f)
                         {
                             m_rapidRotate = 0.0f;

@@ -55,11 +55,11 @@ namespace Shot
 		}
 		protected override bool Fire(float deltaTime)
 		{
-			if (m_oneTime)
+			// The burst's first angle is taken once a target is known; until then the shot step
+			// below looks the target up again.
+			if (m_oneTime && m_targetTrans != null)
 			{
 				m_soundPlayer.playSE(m_firstOnlyShotSEName);
-				// This reads the target position without checking it first, unlike the shot step
-				// below.
 				m_targetAngle = Bullet.GetAimAngle(m_transform.position, m_targetTrans.position);
 				m_oneTime = false;
 			}
@@ -74,11 +74,11 @@ namespace Shot
 					// shot goes to where the target was then.
 					if (m_firstAngle)
 					{
-						RapidFire(deltaTime, m_targetAngle + m_rotate + m_shotAngle[m_difficulty]);
+						RapidFire(deltaTime, m_targetAngle + m_rapidRotate + m_rotate + m_shotAngle[m_difficulty]);
 					}
 					else
 					{
-						RapidFire(deltaTime, Bullet.GetAimAngle(m_transform.position, m_targetTrans.position) + m_rotate + m_shotAngle[m_difficulty]);
+						RapidFire(deltaTime, Bullet.GetAimAngle(m_transform.position, m_targetTrans.position) + m_rapidRotate + m_rotate + m_shotAngle[m_difficulty]);
 					}
 				}
 				else

@@ -18,9 +18,13 @@ namespace Shot
 		protected override bool Fire(float deltaTime)
 		{
 			m_soundPlayer.playSE(m_shotSEName);
-			// This reads the target position without checking it first, unlike the other target
-			// triggers.
-			if (!m_syncRotate)
+			// With no target, nothing is fired but the shot still counts as done, and the target is
+			// looked up again.
+			if (m_targetTrans == null)
+			{
+				m_targetTrans = SearchTarget(m_targetTag);
+			}
+			else if (!m_syncRotate)
 			{
 				m_shot.Fire(m_targetTrans.position, m_shotAngle[m_difficulty] + m_rotate);
 			}

@@ -92,6 +92,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TargetTriggersLookForAMissingTargetAgainAndTheColumnShotFiresWithoutItsSafetyObject()
+        {
+            Load();
+            Trigger<TriggerRapidTarget>(0, 2, "m_targetTag", "Finish", "m_rapidCount", I(3, 3, 3, 3), "m_rapidDelay", F(0.05f));
+            Trigger<TriggerTargetPosition>(0, 0, "m_targetTag", "Finish");
+            Spawn(Shot<RandomPositionShotH>(Named("Column"), "m_shotCount", I(2, 2, 2, 2)), 0, 0).Fire(Vector2.zero, 0);
+            Assert.Equal(2, Fired("Column").Length);
+            Step(20);
+            new GameObject("Target") { tag = "Finish" }.transform.position = new Vector3(1, 3, 0);
+            Step(30);
+            Assert.Equal(new[] { 65f, 65, 65 }, Angles(Fired("TriggerRapidTarget")));
+            Near(1, 3, Assert.Single(Fired("TriggerTargetPosition")));
+        }
+
+        [Fact]
         public void ShotsMakeTheirBulletsInTheirShapesFromTheDifficultySlot()
         {
             Load(GameManager.DifficultyMode.Hard);
@@ -167,6 +182,9 @@ namespace Game.Tests
             var plain = B<Bullet>(0, 0, 0, "m_accel", 4f, "m_maxSpeed", 2f, "m_gravity", 90f, "m_gravityAngle", 90f, "m_range", new Vector2(1, 4));
             var homing = B<HomingBullet>(0, 0, 90);
             B<ReflectionBullet>(0, 0, 0, "m_speed", 3f, "m_reflectionRange", new Vector2(1, 1), "m_reflectionX", true, "m_reflectionBulletPrefab", Named("Mirror"));
+            B<ReflectionBullet>(0, 0, 30, "m_speed", 3f, "m_reflectionRange", new Vector2(1, 1), "m_reflectionX", true, "m_reflectionY", true, "m_reflectionBulletPrefab", Named("Side"));
+            var copy = B<Bullet>(0, 0, 0);
+            copy.CopyParams(B<Bullet>(0, 0, 90, "m_gravity", 90f, "m_gravityAngle", 90f));
             var sine = B<SinWaveBullet>(0, 0, 0, "m_wavePower", 2f);
             var change = B<ChangeAngleBullet>(0, 0, 90, "m_changeTime", 0.5f, "m_targetTag", "Finish");
             var random = B<RandomAngleBullet>(0, 0, 90, "m_randomAngleRange", 20);
@@ -187,6 +205,7 @@ namespace Game.Tests
             Assert.Equal(44.82f, plain.shotAngle, 2);
             Assert.Equal(45, homing.shotAngle, 0);
             Assert.Equal(90, change.shotAngle);
+            Assert.Equal(90, copy.shotAngle);
             Assert.Equal(62, sweep.shotAngle, 0);
             PFBullet.Freeze = true;
             var frozenAt = freeze.position;
@@ -200,6 +219,8 @@ namespace Game.Tests
             Assert.Equal(frozenAt, freeze.position);
             Assert.NotEqual(90, freeze.shotAngle);
             Assert.Equal(180, Assert.Single(Fired("Mirror")).shotAngle, 3);
+            // Past the side only, so mirrored off the side only.
+            Assert.Equal(150, Assert.Single(Fired("Side")).shotAngle, 3);
             Assert.Equal(1.2f, laser.position.x);
             // The rect's corner (-0.2, 0.2) moves with it, now 0.5 to the right.
             Near(-0.7f, 1.2f, shape.transform.GetChild(0), 0.02f);
