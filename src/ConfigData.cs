@@ -86,8 +86,6 @@ public class ConfigData
      */
     public ConfigData()
     {
-        // The constructor resets three characters but not m_koisi, which keeps its field defaults
-        // of 1.0 unless ResetParams_Koisi is called.
         this.SetDefaultCharaParams();
     }
 
@@ -96,6 +94,7 @@ public class ConfigData
         this.ResetParams_Reimu();
         this.ResetParams_Marisa();
         this.ResetParams_Satori();
+        this.ResetParams_Koisi();
     }
 
     public void ResetParams_Reimu()

@@ -16,9 +16,10 @@ namespace BelriTia {
         bool m_isTouch;
         Camera m_MainCamera;
         /// <summary>
-        /// -1 means no pointer is owned; up and drag events from any other pointer id are ignored.
+        /// int.MinValue means no pointer is owned (-1 is the left mouse button); up and drag events
+        /// from any other pointer id are ignored.
         /// </summary>
-        int m_pointerID = -1;
+        int m_pointerID = int.MinValue;
         float m_touchScale = 1;
         
         protected virtual void Start () {
@@ -55,7 +56,7 @@ namespace BelriTia {
             float posX = (pointerData.position.x - m_transform.position.x) * m_touchScale;
             float posY = (pointerData.position.y - m_transform.position.y) * m_touchScale;
             m_touchPos.Set(posX, posY);
-            m_pointerID = -1;
+            m_pointerID = int.MinValue;
         }
         
         public virtual void OnDrag(BaseEventData e) {
@@ -74,7 +75,7 @@ namespace BelriTia {
         /// </summary>
         public void Reset() {
             m_isTouch = false;
-            m_pointerID = -1;
+            m_pointerID = int.MinValue;
         }
         
         public Vector2 ScreenToWorldPoint(Vector2 position) {

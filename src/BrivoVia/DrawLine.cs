@@ -26,6 +26,7 @@ namespace BrivoVia
 
         public void CreateMesh()
         {
+            if (m_mesh != null) Destroy(m_mesh);
             m_mesh = new Mesh();
             // Each point is its own vertex and index in order, so no segment joins the last point
             // back to the first.

@@ -218,9 +218,10 @@ namespace CollisionDetection
         */
 		public UInt32 GetPointElem(float pos_x, float pos_y)
 		{
-			// Coordinates left of m_left or above m_top give negative values, and the cast of
-			// those to UInt16 does not clamp.
-			return Get2DMortonNumber((UInt16)((pos_x-this.m_left)/ this.m_unitWidth), (UInt16)((pos_y-this.m_top) / this.m_unitHeight));	
+			// Coordinates outside the area are clamped to its edge cells, so a box crossing an edge
+			// still gets a cell that holds all of it within the area.
+			int max = (1<< this.m_level) - 1;
+			return Get2DMortonNumber((UInt16)Mathf.Clamp((pos_x-this.m_left)/ this.m_unitWidth, 0, max), (UInt16)Mathf.Clamp((pos_y-this.m_top) / this.m_unitHeight, 0, max));	
 		}
 
         /** ビットを1つ飛ばしに32bitに整理しなおす

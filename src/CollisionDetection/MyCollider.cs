@@ -276,8 +276,8 @@ namespace CollisionDetection
         {
             Transform tf = transform;
     		// The smaller axis of the lossy scale is used, so non-uniform scaling shrinks the
-    		// circle rather than stretching it.
-    		return m_radius * Mathf.Min(tf.lossyScale.x, tf.lossyScale.y);
+    		// circle rather than stretching it; a mirrored axis counts by its size.
+    		return m_radius * Mathf.Min(Mathf.Abs(tf.lossyScale.x), Mathf.Abs(tf.lossyScale.y));
         }
     }
 }

@@ -157,11 +157,14 @@ public class Boss : EnemyBase
 	private void ParentUpdate(float deltaTime) {
 		if(m_spells.Length > m_index) {
 			m_bombTimeCount -= deltaTime;
-			// Timing out forces life to zero and marks the spell as not captured.
+			// Timing out forces life to zero and marks the spell as not captured, except an
+			// invincible spell, which can only end by time.
 			if(m_bombTimeCount <= 0) {
 				m_life = 0;
 				m_bombTimeCount = 0;
-				m_spells[m_index].spellClearFlag = false;
+				if (!m_spells[m_index].invincibility) {
+					m_spells[m_index].spellClearFlag = false;
+				}
 			}
 
 			if (m_life <= 0) {

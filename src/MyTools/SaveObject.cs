@@ -73,8 +73,9 @@ namespace MyTools
 			using(var rijndael = new AesManaged()) {
 				// IV(Random)
 				var iv = new byte[BLOCK_SIZE / 8];
-				var rnd = new System.Security.Cryptography.RNGCryptoServiceProvider();
-				rnd.GetNonZeroBytes(iv);
+				using(var rnd = new System.Security.Cryptography.RNGCryptoServiceProvider()) {
+					rnd.GetNonZeroBytes(iv);
+				}
 
 				rijndael.KeySize = KEY_SIZE;
 				rijndael.BlockSize = BLOCK_SIZE;
@@ -141,8 +142,9 @@ namespace MyTools
 
 			// IV(Random)
 			var iv = new byte[BLOCK_SIZE / 8];
-			var rnd = new System.Security.Cryptography.RNGCryptoServiceProvider();
-			rnd.GetNonZeroBytes(iv);
+			using(var rnd = new System.Security.Cryptography.RNGCryptoServiceProvider()) {
+				rnd.GetNonZeroBytes(iv);
+			}
 
 			return iv;
 		}

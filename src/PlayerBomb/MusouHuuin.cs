@@ -81,8 +81,8 @@ namespace PlayerBomb
                 }
 
                 // The orbit radius grows 1 unit/s up to about m_maxScale in the first half, then
-                // shrinks 1 unit/s. With 10 s and max 2 it reaches 2 at 2 s, and by 10 s it has
-                // shrunk back to 0.
+                // shrinks 1 unit/s down to 0. With 10 s and max 2 it reaches 2 at 2 s, and from
+                // 7 s until 10 s it sits at the centre.
                 if (m_lifeTime > m_timeDiv)
                 {
                     if (m_scale<m_maxScale)
@@ -93,6 +93,10 @@ namespace PlayerBomb
                 else
                 {
                    m_scale -= 1.0f * deltaTime;
+                   if (m_scale < 0)
+                   {
+                       m_scale = 0;
+                   }
                 }
 
                 // m_rotate is in degrees and m_bulletAngle is added as radians, so each instance's
@@ -149,13 +153,12 @@ namespace PlayerBomb
 
         private void SearchEnemy()
         {
-            // Picks the nearest enabled Enemy or Boss. If none qualifies it falls back to
-            // enemyList[0], whatever its state.
+            // Picks the nearest enabled Enemy or Boss. If none qualifies the previous target is
+            // kept.
             if (m_enemyMgr.enemyList.Count > 0)
             {
-                EnemyClass.EnemyBase maxEnemy = m_enemyMgr.enemyList[0];
-                // 9999 acts as infinity; enemies farther than that are never chosen over the
-                // fallback.
+                EnemyClass.EnemyBase maxEnemy = null;
+                // 9999 acts as infinity; enemies farther than that are never chosen.
                 float maxDist = 9999, dist = 0;
                 foreach (EnemyClass.EnemyBase e in m_enemyMgr.enemyList)
                 {

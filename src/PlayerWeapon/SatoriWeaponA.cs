@@ -367,7 +367,7 @@ namespace PlayerWeapon
 			if (m_enemyMgr.enemyList.Count > 0)
 			{
 				// Enemy検索
-				EnemyBase enemy = m_enemyMgr.enemyList[0];
+				EnemyBase enemy = null;
 
 				// Any real distance is below this, so the first valid enemy always wins the first
 				// comparison.
@@ -396,8 +396,7 @@ namespace PlayerWeapon
 					}
 				}
 
-				// If no entry qualifies the first list element is kept, and the previous target
-				// persists when that has no object.
+				// If no entry qualifies the previous target persists.
 				if (enemy != null)
 				{
 					if (enemy.gameObject != null)

@@ -20,6 +20,13 @@ namespace Game.Tests
             var size = new Vector2(2, 0.2f);
             Assert.True(MyHitTest.HitTestCircleRectEx(new Circle(new Vector2(0.6f, 0.6f), 0.1f), size, box));
             Assert.False(MyHitTest.HitTestCircleRectEx(new Circle(new Vector2(0.8f, 0), 0.1f), size, box));
+
+            // A circle collider (radius 1) mirrored on x keeps its size and meets one 1.5 away.
+            var mirrored = new GameObject("mirrored").AddComponent<MyCollisionCircle2D>();
+            mirrored.transform.localScale = new Vector3(-1, 1, 1);
+            var other = new GameObject("other").AddComponent<MyCollisionCircle2D>();
+            other.transform.position = new Vector3(1.5f, 0, 0);
+            Assert.True(mirrored.HitTest(other));
         }
     }
 }

@@ -184,14 +184,15 @@ namespace Game.Tests
             Step();
             Assert.Empty(Fired("Gun"));
 
-            // The invincible card takes no damage and ends by time with its score twice.
+            // The invincible card takes no damage and ends by time with its score twice, and
+            // four times it for the capture.
             score = gm.score;
             Hit(boss, 50);
             Step(2);
             Assert.Equal(100f, boss.GetLife());
             Assert.Equal(58, StageScene.StepUntil(() => SpellName == "Stage 3 Card 1"));
-            Assert.Equal(new[] { 1, 0, 2 }, new[] { counts[4].challangeCount, counts[4].clearCount, Items });
-            Assert.Equal(10 + 2000, gm.score - score);
+            Assert.Equal(new[] { 1, 1, 2 }, new[] { counts[4].challangeCount, counts[4].clearCount, Items });
+            Assert.Equal(10 + 2000 + 4000, gm.score - score);
 
             // The last card times out: counted, no bonus; then the boss dies and is taken away.
             score = gm.score;

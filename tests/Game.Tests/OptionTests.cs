@@ -322,6 +322,7 @@ namespace Game.Tests
             Assert.Equal("x", manager.configData.key2);
             Assert.Equal(ConfigData.MovePadType.MovePadC, manager.configData.movePadType);
             Assert.Equal(4f, manager.configData.marisa.speed);
+            Assert.Equal(new[] { 3.4f, 1.2f }, new[] { manager.configData.koisi.speed, manager.configData.koisi.slowSpeed });
 
             File.WriteAllText(ConfigPath, "broken");
             Assert.False(manager.LoadConfig());

@@ -141,6 +141,11 @@ namespace Game.Tests
             gm.player.bombCount = 0;
             StageScene.Press("x");
             Assert.False(gm.bulletDestroyFlag || gm.player.GetFlags(Flags.Invincibility));
+
+            // A seal of the default 10 s orbits out to 2 and, from 7 s, sits on its centre.
+            var seal = PlayerScene.Place(PlayerScene.Bullet("Seal", typeof(PlayerBomb.MusouHuuin), "PBullet"), new Vector3(0, 1, 0)).transform;
+            Step(570);
+            Assert.Equal(new Vector3(0, 1, 0), seal.position);
         }
 
         [Fact]
