@@ -29,6 +29,7 @@ namespace BrivoVia
 
         public void CreateMesh()
         {
+            if (m_mesh != null) Destroy(m_mesh);
             m_mesh = new Mesh();
             // The arrays have one extra slot so the index list can return to point 0; that last
             // vertex stays at the origin and is not indexed.

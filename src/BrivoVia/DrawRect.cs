@@ -17,6 +17,7 @@ namespace BrivoVia
 
         public void CreateMesh()
         {
+            if (m_mesh != null) Destroy(m_mesh);
             m_mesh = new Mesh();
             Vector3[] pv = new Vector3[4];
             // Five indices go round the four corners and back to corner 0 to close the outline.

@@ -25,6 +25,7 @@ namespace BrivoVia
 
         public void CreateMesh()
         {
+            if (m_mesh != null) Destroy(m_mesh);
             m_mesh = new Mesh();
             // The last vertex is the centre, at index m_vertexCount.
             Vector3[] pv = new Vector3[m_vertexCount + 1];

@@ -229,7 +229,8 @@ namespace UnityEngine
             var go = obj as GameObject;
             if (go == null)
             {
-                var c = (Component)obj;
+                var c = obj as Component;
+                if (c == null) { obj.m_destroyed = true; return; }
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
                 if (c.m_awoken && c is MonoBehaviour) Call(c, "OnDestroy");
                 c.m_destroyed = true;
