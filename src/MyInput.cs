@@ -160,10 +160,12 @@ public class MyInput : Singleton<MyInput> {
 
     m_buttonFlags = m_setButtonFlags;
 
-    // During replay only the set values count and the device axes are never read, so Vertical and
-    // Horizontal keep their last values.
+    // During replay only the set values count and the device axes are never read.
     if (!m_gameMgr.replayFlag) {
       UpdateKeyButton();
+    } else {
+      m_vertical = m_set_vertical;
+      m_horizontal = m_set_horizontal;
     }
 
 	}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 using Manager;
 
 /// <summary>
@@ -224,9 +225,7 @@ public class Talk : SingletonMonoBehaviourEx<Talk>
             // A null resolver stops the parser from fetching external DTDs or entities.
             xml.XmlResolver = null;
             xml.Load(new StringReader(file.ToString()));
-            // FirstChild must be the root element; an XML declaration or comment at the top of the
-            // file would become the root here.
-            XmlNode root = xml.FirstChild;
+            XmlNode root = xml.DocumentElement;
             XmlNodeList rootNodes = root.ChildNodes;
             XmlNode first = null;
             XmlNode last = null;
@@ -283,13 +282,13 @@ public class Talk : SingletonMonoBehaviourEx<Talk>
                         if (firstNodes[i].Attributes["left_color"] != null)
                         {
                             //左画像色の読み込み
-                            m_firstTalk[index].m_leftColor = float.Parse(firstNodes[i].Attributes["left_color"].Value);
+                            m_firstTalk[index].m_leftColor = float.Parse(firstNodes[i].Attributes["left_color"].Value, CultureInfo.InvariantCulture);
                         }
 
                         if (firstNodes[i].Attributes["right_color"] != null)
                         {
                             //右画像色の読み込み
-                            m_firstTalk[index].m_rightColor = float.Parse(firstNodes[i].Attributes["right_color"].Value);
+                            m_firstTalk[index].m_rightColor = float.Parse(firstNodes[i].Attributes["right_color"].Value, CultureInfo.InvariantCulture);
                         }
 
                         if (firstNodes[i].Attributes["l_motion"] != null)
@@ -358,13 +357,13 @@ public class Talk : SingletonMonoBehaviourEx<Talk>
                         if (lastNodes[i].Attributes["left_color"] != null)
                         {
                             //左画像色の読み込み
-                            m_lastTalk[index].m_leftColor = float.Parse(lastNodes[i].Attributes["left_color"].Value);
+                            m_lastTalk[index].m_leftColor = float.Parse(lastNodes[i].Attributes["left_color"].Value, CultureInfo.InvariantCulture);
                         }
 
                         if (lastNodes[i].Attributes["right_color"] != null)
                         {
                             //右画像色の読み込み
-                            m_lastTalk[index].m_rightColor = float.Parse(lastNodes[i].Attributes["right_color"].Value);
+                            m_lastTalk[index].m_rightColor = float.Parse(lastNodes[i].Attributes["right_color"].Value, CultureInfo.InvariantCulture);
                         }
 
                         if (lastNodes[i].Attributes["l_motion"] != null)

@@ -176,7 +176,7 @@ public class GameUI : SingletonMonoBehaviourEx<GameUI> {
 			} else {
 				// Until a player is found, the player counters are not refreshed.
 				GameObject playerObj = GameObject.FindWithTag("Player");
-				m_player = playerObj.GetComponent<PlayerController>();
+				if(playerObj != null) m_player = playerObj.GetComponent<PlayerController>();
 			}
 			// ボス
 			if (GameManager.Instance.bossFlag && GameManager.Instance.nowBoss != null) {

@@ -35,7 +35,7 @@ namespace Manager
                 m_timeScaleBackup = timeScale;
                 timeScale = 0.0f;
             }
-            else if (!flag)
+            else if (m_isPose && !flag)
             {
                 // Unpausing always restores the saved scale and then resets the saved value to 1.
                 m_isPose = false;

@@ -136,9 +136,8 @@ namespace Scene
             //リプレイの場合はリプレイ画面へ
             if (Singleton<GameManager>.Instance.replayFlag)
             {
-                // There is no return after this call, so during a replay the practice or title
-                // branch below also runs and requests a second scene change.
                 SingletonMonoBehaviour<SceneManager>.Instance.FadeChangeScene("Replay", Singleton<GameManager>.Instance.fadeTime);
+                return;
             }
 
             //練習モードの場合

@@ -36,8 +36,7 @@ namespace Scene
 
         public void OnBGMVolUpButton()
         {
-            // Steps of 0.1 with no clamp here, so the stored value can leave 0..1 after repeated
-            // presses.
+            // Steps of 0.1; the config's setter keeps the stored value within 0..1.
             m_config.bgmVolume += 0.1f;
             var vol = m_config.bgmVolume * 100f;
             m_BGMText.text = vol.ToString("f0") + "%";

@@ -196,7 +196,7 @@ namespace Scene {
             }
             string clear = string.Empty;
             if (isClear) {
-                clear = "Clear";
+                clear = "☆";
             }
             m_replayButtonTexts[index].text = (index + 1).ToString("00") + " " +
                         userName + " " + chara + " " + diff + " " + year.ToString() + "/" +

@@ -142,8 +142,22 @@ namespace Game.Tests
             Assert.Equal(frames, Get<int>(recorder, "m_frameCursor"));
             Settle("GameOver");
             Assert.False(Get<GameObject>(Find<Scene.GameOver>(), "m_replaySaveButtonObject").activeSelf);
+            var save = Path.Combine(dataPath, "BridavoTH01", "save.data");
+            File.Delete(save);
             Find<Scene.GameOver>().OnNextButton();
+            Assert.False(File.Exists(save));
             Settle("Replay");
+        }
+
+        [Fact]
+        public void ReplayInputReadsBackTheAxesSetFromOutside()
+        {
+            gm.replayFlag = true;
+            var input = MyInput.Instance;
+            input.Vertical = 1;
+            input.Horizontal = -1;
+            input.Update();
+            Assert.Equal(new[] { 1f, -1f }, new[] { input.GetAxisRawV(), input.GetAxisRawH() });
         }
 
         static string User(string file)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using EnemyClass;
 using UnityEngine;
@@ -208,6 +209,21 @@ namespace Game.Tests
             }));
             Assert.True(gm.gameClear);
             Assert.False(gm.nowDifficultyStageData.GetStageFlags(Stage.Stage3_Arrival));
+        }
+
+        // Portrait brightness is written with a dot and reads the same under a comma locale.
+        [Fact]
+        public void TalkColoursReadAlikeInEveryLocale()
+        {
+            StageUiScene.Load();
+            File.WriteAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "XML", "Talks", "Shaded.xml"),
+                "<Talk><FirstTalk count=\"1\"><Talk name=\"Reimu\" left_color=\"0.5\"><Text>Hm.</Text></Talk></FirstTalk></Talk>");
+            Get<string[]>(Talk.Instance, "m_reimu_talkFilePaths")[0] = "XML/Talks/Shaded";
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { Talk.Instance.Load_Talk_XML(GameManager.Charactor.Reimu, 0); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Equal(0.5f, Get<float>(Get<System.Array>(Talk.Instance, "m_firstTalk").GetValue(0), "m_leftColor"));
         }
 
         [Fact]
