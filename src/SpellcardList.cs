@@ -35,9 +35,7 @@ public class SpellcardList : Singleton<SpellcardList>
             // A null resolver stops external entities and DTDs from being fetched while parsing.
             document.XmlResolver = null;
             document.Load(new StringReader(textAsset.ToString()));
-            // The first child must be the element holding the Spell entries; an XML declaration
-            // placed first would yield no spells.
-            XmlNode root = document.FirstChild;
+            XmlNode root = document.DocumentElement;
             XmlNodeList nodeList = null;
             nodeList = root.ChildNodes;
             for (i = 0; i < nodeList.Count; i++)

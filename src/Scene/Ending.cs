@@ -56,7 +56,7 @@ namespace Scene
                 // fetched.
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load (new StringReader (xml.ToString ()));
-                XmlNode ps = xmlDoc.FirstChild;
+                XmlNode ps = xmlDoc.DocumentElement;
                 // The root element must be named "Ending". If not, Start returns early, which also
                 // skips the closing line and the BGM.
                 if (ps.Name != "Ending")

@@ -216,13 +216,13 @@ namespace Game.Tests
         public void TalkColoursReadAlikeInEveryLocale()
         {
             StageUiScene.Load();
-            File.WriteAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "XML", "Talks", "Shaded.xml"),
-                "<Talk><FirstTalk count=\"1\"><Talk name=\"Reimu\" left_color=\"0.5\"><Text>Hm.</Text></Talk></FirstTalk></Talk>");
+            var file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "XML", "Talks", "Shaded.xml");
+            File.WriteAllText(file, "<Talk><FirstTalk count=\"1\"><Talk name=\"Reimu\" left_color=\"0.5\"><Text>Hm.</Text></Talk></FirstTalk></Talk>");
             Get<string[]>(Talk.Instance, "m_reimu_talkFilePaths")[0] = "XML/Talks/Shaded";
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try { Talk.Instance.Load_Talk_XML(GameManager.Charactor.Reimu, 0); }
-            finally { CultureInfo.CurrentCulture = culture; }
+            finally { CultureInfo.CurrentCulture = culture; File.Delete(file); }
             Assert.Equal(0.5f, Get<float>(Get<System.Array>(Talk.Instance, "m_firstTalk").GetValue(0), "m_leftColor"));
         }
 
