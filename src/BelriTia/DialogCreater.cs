@@ -16,12 +16,12 @@ namespace BelriTia
         /// </summary>
         public YesNoDialog CreateYesNoDialog()
         {
-            GameObject obj = (GameObject)Instantiate(m_yesNoDialogPrefab);
+            GameObject dialogObject = (GameObject)Instantiate(m_yesNoDialogPrefab);
             // Passing false to SetParent keeps the prefab's local UI layout instead of preserving
             // its world position.
-            obj.transform.SetParent(transform, false);
+            dialogObject.transform.SetParent(transform, false);
             // Returns null if the prefab lacks the component.
-            return obj.GetComponent<YesNoDialog>();
+            return dialogObject.GetComponent<YesNoDialog>();
         }
 
         /// <summary>
@@ -29,9 +29,9 @@ namespace BelriTia
         /// </summary>
         public PauseMenu CreatePauseMenu()
         {
-            GameObject obj = (GameObject)Instantiate(m_pauseMenuPrefab);
-            obj.transform.SetParent(transform, false);
-            return obj.GetComponent<PauseMenu>();
+            GameObject menuObject = (GameObject)Instantiate(m_pauseMenuPrefab);
+            menuObject.transform.SetParent(transform, false);
+            return menuObject.GetComponent<PauseMenu>();
         }
 
         /// <summary>
@@ -39,9 +39,9 @@ namespace BelriTia
         /// </summary>
         public GameOverMenu CreateGameOverMenu()
         {
-            GameObject obj = (GameObject)Instantiate(m_gameOverMenuPrefab);
-            obj.transform.SetParent(transform, false);
-            return obj.GetComponent<GameOverMenu>();
+            GameObject menuObject = (GameObject)Instantiate(m_gameOverMenuPrefab);
+            menuObject.transform.SetParent(transform, false);
+            return menuObject.GetComponent<GameOverMenu>();
         }
     }
 }

@@ -72,23 +72,23 @@ public class GameUI : SingletonMonoBehaviourEx<GameUI> {
 		m_player = m_gameMgr.player;
 
 		// Life設定
-		int num = m_lifeObject.transform.childCount;
-		m_hartObjects = new GameObject[num];
-		for(int i = 0 ; i < num ; ++i) {
+		int count = m_lifeObject.transform.childCount;
+		m_hartObjects = new GameObject[count];
+		for(int i = 0 ; i < count ; ++i) {
 			m_hartObjects[i] = m_lifeObject.transform.GetChild(i).gameObject;
 		}
 
 		// Bomb設定
-		num = m_bombObject.transform.childCount;
-		m_starObjects = new GameObject[num];
-		for(int i = 0 ; i < num ; ++i) {
+		count = m_bombObject.transform.childCount;
+		m_starObjects = new GameObject[count];
+		for(int i = 0 ; i < count ; ++i) {
 			m_starObjects[i] = m_bombObject.transform.GetChild(i).gameObject;
 		}
 
 		// bossBomb設定
-		num = m_bossBombObject.transform.childCount;
-		m_bossBombObjects = new GameObject[num];
-		for(int i = 0 ; i < num ; ++i) {
+		count = m_bossBombObject.transform.childCount;
+		m_bossBombObjects = new GameObject[count];
+		for(int i = 0 ; i < count ; ++i) {
 			m_bossBombObjects[i] = m_bossBombObject.transform.GetChild(i).gameObject;
 		}
 

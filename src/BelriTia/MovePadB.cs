@@ -31,8 +31,8 @@ namespace BelriTia {
 			m_dir.y = 0.0f;
 			m_angle = 0.0f;
 
-			float tan = Mathf.Atan2(touchPos.y, touchPos.x);
-			m_angle = Mathf.Rad2Deg * tan;
+			float radians = Mathf.Atan2(touchPos.y, touchPos.x);
+			m_angle = Mathf.Rad2Deg * radians;
 
 			m_dir.x = MyMath.Instance.GetCos((int)m_angle);
 			m_dir.y = MyMath.Instance.GetSin((int)m_angle);

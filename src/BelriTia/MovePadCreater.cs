@@ -16,20 +16,20 @@ namespace BelriTia {
 		/// </summary>
 		void Start()
 		{
-			GameObject tmp = null;
+			GameObject padObject = null;
 			GameManager gameMgr = GameManager.Instance;
 
 			switch (gameMgr.configData.movePadType) {
-			case ConfigData.MovePadType.MovePadA: tmp = GameObject.Instantiate (m_movePadAPrefab); break;
-			case ConfigData.MovePadType.MovePadB: tmp = GameObject.Instantiate (m_movePadBPrefab); break;
-			case ConfigData.MovePadType.MovePadC: tmp = GameObject.Instantiate (m_movePadCPrefab); break;
+			case ConfigData.MovePadType.MovePadA: padObject = GameObject.Instantiate (m_movePadAPrefab); break;
+			case ConfigData.MovePadType.MovePadB: padObject = GameObject.Instantiate (m_movePadBPrefab); break;
+			case ConfigData.MovePadType.MovePadC: padObject = GameObject.Instantiate (m_movePadCPrefab); break;
 			}
 
-			if (tmp != null) {
+			if (padObject != null) {
 				// worldPositionStays is false, so the pad takes its prefab layout under this
 				// object.
-				tmp.transform.SetParent (transform, false);
-				gameMgr.movePad = tmp.GetComponent(typeof(MovePad)) as MovePad;
+				padObject.transform.SetParent (transform, false);
+				gameMgr.movePad = padObject.GetComponent(typeof(MovePad)) as MovePad;
 			}
 		}
 	}

@@ -26,9 +26,9 @@ namespace BelriTia {
 		[SerializeField] string m_filter = "*.txt";
 		void Start()
 		{
-			string tmp = Application.persistentDataPath;
-			m_currentPath = tmp;
-			Reload (tmp);
+			string dataPath = Application.persistentDataPath;
+			m_currentPath = dataPath;
+			Reload (dataPath);
 
 		}
 
