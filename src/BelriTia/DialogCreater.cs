@@ -16,7 +16,7 @@ namespace BelriTia
         /// </summary>
         public YesNoDialog CreateYesNoDialog()
         {
-            GameObject dialogObject = (GameObject)Instantiate(m_yesNoDialogPrefab);
+            GameObject dialogObject = Instantiate(m_yesNoDialogPrefab);
             // Passing false to SetParent keeps the prefab's local UI layout instead of preserving
             // its world position.
             dialogObject.transform.SetParent(transform, false);
@@ -29,7 +29,7 @@ namespace BelriTia
         /// </summary>
         public PauseMenu CreatePauseMenu()
         {
-            GameObject menuObject = (GameObject)Instantiate(m_pauseMenuPrefab);
+            GameObject menuObject = Instantiate(m_pauseMenuPrefab);
             menuObject.transform.SetParent(transform, false);
             return menuObject.GetComponent<PauseMenu>();
         }
@@ -39,7 +39,7 @@ namespace BelriTia
         /// </summary>
         public GameOverMenu CreateGameOverMenu()
         {
-            GameObject menuObject = (GameObject)Instantiate(m_gameOverMenuPrefab);
+            GameObject menuObject = Instantiate(m_gameOverMenuPrefab);
             menuObject.transform.SetParent(transform, false);
             return menuObject.GetComponent<GameOverMenu>();
         }
