@@ -75,7 +75,7 @@ namespace BelriTia {
 			{
 				m_dir.y = -1.0f;
 			}
-			m_angle = (180.0f / Mathf.PI) * Mathf.Atan2(m_dir.y, m_dir.x);
+			m_angle = Mathf.Rad2Deg * Mathf.Atan2(m_dir.y, m_dir.x);
 		}
 	}
 }
