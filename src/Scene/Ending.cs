@@ -56,14 +56,14 @@ namespace Scene
                 // fetched.
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load (new StringReader (xml.ToString ()));
-                XmlNode ps = xmlDoc.DocumentElement;
+                XmlNode root = xmlDoc.DocumentElement;
                 // The root element must be named "Ending". If not, Start returns early, which also
                 // skips the closing line and the BGM.
-                if (ps.Name != "Ending")
+                if (root.Name != "Ending")
                 {
                     return;
                 }
-                XmlNodeList talks = ps.ChildNodes;
+                XmlNodeList talks = root.ChildNodes;
                 for (int i = 0; i < talks.Count; i++)
                 {
                     if (talks[i].Name == "Talk")
@@ -105,19 +105,19 @@ namespace Scene
                 }
             }
 
-            TalkData talk2 = new TalkData ();
+            TalkData closingTalk = new TalkData ();
             // The closing line uses sprite slot 2, so m_sprite needs at least three entries.
-            talk2.m_imageID = 2;
+            closingTalk.m_imageID = 2;
             if (Singleton<GameManager>.Instance.continueFlag == false)
             {
-                talk2.m_talk = "ノーコンティニュークリアおめでとう。流石だね!\n";
+                closingTalk.m_talk = "ノーコンティニュークリアおめでとう。流石だね!\n";
 
             }
             else
             {
-                talk2.m_talk = "クリアおめでとう。次はノーコンティニューを目指そう！";
+                closingTalk.m_talk = "クリアおめでとう。次はノーコンティニューを目指そう！";
             }
-            m_talkList.Add (talk2);
+            m_talkList.Add (closingTalk);
 
 
             //音楽スタート

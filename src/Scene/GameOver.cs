@@ -23,7 +23,7 @@ namespace Scene
         private GameObject m_replaySaveButtonObject;
 
         private int m_rank;
-        private RankingData m_score;
+        private RankingData m_rankData;
         // Use this for initialization
         void Start () 
         {
@@ -40,7 +40,7 @@ namespace Scene
                 if (m_rank >= 0)
                 {
                     //該当のランキングデータを取得
-                    m_score = gameMgr.GetRank(gameMgr.difficulty, m_rank);
+                    m_rankData = gameMgr.GetRank(gameMgr.difficulty, m_rank);
                     //ランクを表示
                     m_rankText.text = (m_rank+1).ToString("00");
                 }
@@ -175,9 +175,9 @@ namespace Scene
                 //ランキングに入っていたら適用
                 if(m_rank >= 0)
                 {
-                    // m_score comes from GetRank. Whether renaming it updates the stored ranking
+                    // m_rankData comes from GetRank. Whether renaming it updates the stored ranking
                     // depends on that object being shared.
-                    m_score.name = m_inputField.text;
+                    m_rankData.name = m_inputField.text;
                 }
             }
         }

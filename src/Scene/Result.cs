@@ -166,12 +166,12 @@ namespace Scene {
 
 			int spellCount				= spellUtil.spellCount;
 			
-			IOrderedEnumerable<SpellcardList.Spell> item = list.Where( data => data.id >= startNo && data.id <= endNo ).OrderBy( data => data.id );
+			IOrderedEnumerable<SpellcardList.Spell> spells = list.Where( data => data.id >= startNo && data.id <= endNo ).OrderBy( data => data.id );
 
 			int index = 0;
 
 
-			foreach( var data in item ) {
+			foreach( var data in spells ) {
 				// Spell ids are assumed contiguous from startNo, so the n-th card in id order
 				// reads save slot startNo + n; a gap in ids would shift every later row onto the
 				// wrong slot.

@@ -245,22 +245,22 @@ namespace Scene {
 				stageIndex = 0;
 			}
 
-            ReplayData.PlayerDate[] player = m_replayRecorder.playerData;
+            ReplayData.PlayerDate[] playerData = m_replayRecorder.playerData;
 
-            m_player.shotPower  = player[stageIndex].power;
-            m_player.bombCount  = player[stageIndex].bomb;
-            m_player.life       = player[stageIndex].life;
+            m_player.shotPower  = playerData[stageIndex].power;
+            m_player.bombCount  = playerData[stageIndex].bomb;
+            m_player.life       = playerData[stageIndex].life;
             
             Vector3 pos     = Vector3.zero;
-            pos.x           = player[stageIndex].posX;
-            pos.y           = player[stageIndex].posY;
+            pos.x           = playerData[stageIndex].posX;
+            pos.y           = playerData[stageIndex].posY;
 
             m_player.transform.position    = pos;
 
-            m_gameMgr.score         = player[stageIndex].score;
-            m_gameMgr.grazeCount    = player[stageIndex].graze;
-            m_gameMgr.powerCount    = player[stageIndex].powerCount;
-            m_gameMgr.scoreCount    = player[stageIndex].scoreCount;
+            m_gameMgr.score         = playerData[stageIndex].score;
+            m_gameMgr.grazeCount    = playerData[stageIndex].graze;
+            m_gameMgr.powerCount    = playerData[stageIndex].powerCount;
+            m_gameMgr.scoreCount    = playerData[stageIndex].scoreCount;
 
             // Extend and bomb-up counters are rebuilt from the restored counts so thresholds
             // already passed before this stage are not granted a second time.
