@@ -37,12 +37,12 @@ namespace BrivoVia
             int[] index  =new int[m_vertexCount+1];
             Color[] color  =new Color[m_vertexCount+1];
             // With 10 points, the step is 36 degrees, starting on the positive x axis.
-            float at = 360.0f / m_vertexCount;
+            float angleStep = 360.0f / m_vertexCount;
             for(int i=0;i<m_vertexCount;i++)
             {
                 pv[i] = new Vector3(
-                    Mathf.Cos(Mathf.Deg2Rad * i * at) * m_r,
-                    Mathf.Sin(Mathf.Deg2Rad * i * at) * m_r,
+                    Mathf.Cos(Mathf.Deg2Rad * i * angleStep) * m_r,
+                    Mathf.Sin(Mathf.Deg2Rad * i * angleStep) * m_r,
                     0);
                 color[i]=m_vertexColor;
                 index[i] = i;

@@ -31,13 +31,13 @@ namespace BrivoVia
             Vector3[] pv = new Vector3[m_vertexCount + 1];
             int[] index  =new int[m_vertexCount * 3];
             Color[] color  =new Color[m_vertexCount + 1];
-            float at = 360.0f / m_vertexCount;
+            float angleStep = 360.0f / m_vertexCount;
             // 頂点設定
             for(int i = 0; i < m_vertexCount; i++)
             {
                 pv[i] = new Vector3(
-                    Mathf.Cos(Mathf.Deg2Rad * i * at) * m_r,
-                    Mathf.Sin(Mathf.Deg2Rad * i * at) * m_r,
+                    Mathf.Cos(Mathf.Deg2Rad * i * angleStep) * m_r,
+                    Mathf.Sin(Mathf.Deg2Rad * i * angleStep) * m_r,
                     0);
                 color[i]=m_vertexColor;
             }

@@ -27,35 +27,35 @@ namespace MyGraphics
 			m_mesh = new Mesh();
 
 			var v = new Vector3[vertCount + 1];
-			var i = new int[vertCount * 3];
+			var indices = new int[vertCount * 3];
 
-			float angle_abs = 360.0f / vertCount;
+			float angleStep = 360.0f / vertCount;
 
 			for (int j = 0; j < vertCount; ++j)
 			{
 				v[j] = new Vector3(
-					Mathf.Cos(Mathf.Deg2Rad * j * angle_abs) * r,
-					Mathf.Sin(Mathf.Deg2Rad * j * angle_abs) * r,
+					Mathf.Cos(Mathf.Deg2Rad * j * angleStep) * r,
+					Mathf.Sin(Mathf.Deg2Rad * j * angleStep) * r,
 					0
 				);
 			}
 
-			// The centre goes last, so rim index j matches angle j * angle_abs.
+			// The centre goes last, so rim index j matches angle j * angleStep.
 			v[vertCount] = new Vector3(0, 0, 0);
 			int k = 0;
 
 			for (int j = 0; j < vertCount; ++j)
 			{
-				i[k] = (j + 0) % vertCount;
+				indices[k] = (j + 0) % vertCount;
 				// Wraps to 0 on the final triangle so the fan closes without a duplicate rim
 				// vertex.
-				i[k + 1] = (j + 1) % vertCount;
-				i[k + 2] = vertCount;
+				indices[k + 1] = (j + 1) % vertCount;
+				indices[k + 2] = vertCount;
 				k += 3;
 			}
 		
 			m_mesh.vertices = v;
-			m_mesh.SetIndices(i, topology, 0);
+			m_mesh.SetIndices(indices, topology, 0);
 			m_material = material;
 		}
 

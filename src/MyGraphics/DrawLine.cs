@@ -28,10 +28,10 @@ namespace MyGraphics
 				start,
 				end
 			};
-			var i = new int[] { 0, 1 };
+			var indices = new int[] { 0, 1 };
 		
 			m_mesh.vertices = v;
-			m_mesh.SetIndices(i, MeshTopology.Lines, 0);
+			m_mesh.SetIndices(indices, MeshTopology.Lines, 0);
 			m_material = material;
 		}
 

@@ -23,14 +23,14 @@ namespace MyGraphics
 			m_mesh = new Mesh();
 
 			// One index per point, identity order, so the strip follows the array order.
-			var i = new int[points.Length];
+			var indices = new int[points.Length];
 
-			for (int k = 0; k < i.Length; ++k) {
-				i[k] = k;
+			for (int k = 0; k < indices.Length; ++k) {
+				indices[k] = k;
 			}
 		
 			m_mesh.vertices = points;
-			m_mesh.SetIndices(i, MeshTopology.LineStrip, 0);
+			m_mesh.SetIndices(indices, MeshTopology.LineStrip, 0);
 			m_material = material;
 		}
 

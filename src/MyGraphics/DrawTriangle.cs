@@ -30,10 +30,10 @@ namespace MyGraphics
 				p2,
 				p3
 			};
-			var i = new int[] { 0, 1, 2 };
+			var indices = new int[] { 0, 1, 2 };
 		
 			m_mesh.vertices = v;
-			m_mesh.SetIndices(i, MeshTopology.Triangles, 0);
+			m_mesh.SetIndices(indices, MeshTopology.Triangles, 0);
 			m_material = material;
 		}
 
