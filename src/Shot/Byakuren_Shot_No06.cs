@@ -18,24 +18,24 @@ namespace Shot
 		private int m_positionIndex;
 		public override void Fire(Vector2 pos, float angle)
 		{
-			Vector2 vector = m_positions[m_positionIndex];
-			float num = Vector2.Distance(pos, vector);
+			Vector2 point = m_positions[m_positionIndex];
+			float distance = Vector2.Distance(pos, point);
 			// If the distance is shorter than m_space, this is 0, so no bullets are fired and the
 			// angle step divides by zero.
-			int num2 = (int)(num / m_space);
-			float num3 = vector.x - pos.x;
-			float num4 = vector.y - pos.y;
-			float num5 = Mathf.Atan2(num4, num3);
+			int bulletCount = (int)(distance / m_space);
+			float dx = point.x - pos.x;
+			float dy = point.y - pos.y;
+			float lineAngle = Mathf.Atan2(dy, dx);
 			// The turn angle is spread across the line; for example 720 over 8 bullets gives 90
 			// degrees per bullet.
-			float num6 = m_angle / (float)num2;
-			for (int i = 0; i < num2; i++)
+			float angleStep = m_angle / (float)bulletCount;
+			for (int i = 0; i < bulletCount; i++)
 			{
-				vector.x = Mathf.Cos(num5) * (m_space * (float)i);
-				vector.y = Mathf.Sin(num5) * (m_space * (float)i);
-				// num5 is in radians, and the multiplier converts it to degrees before it is added
+				point.x = Mathf.Cos(lineAngle) * (m_space * (float)i);
+				point.y = Mathf.Sin(lineAngle) * (m_space * (float)i);
+				// lineAngle is in radians, and the multiplier converts it to degrees before it is added
 				// to the turn angle.
-				Bullet bullet = CreateBullet(m_bulletPrefab, pos + vector, num6 * (float)i + num5 * 57.29578f);
+				Bullet bullet = CreateBullet(m_bulletPrefab, pos + point, angleStep * (float)i + lineAngle * 57.29578f);
 				bullet.waitTime = m_waitTime;
 			}
 			m_positionIndex = (m_positionIndex + 1) % m_positions.Length;

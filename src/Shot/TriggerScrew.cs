@@ -38,8 +38,8 @@ namespace Shot
 			if (m_triggerEnable)
 			{
 				Vector3 position = new Vector3(0f, 0f, 0f);
-				float num = m_screwS * deltaTime;
-				m_screwAngle += num;
+				float angleStep = m_screwS * deltaTime;
+				m_screwAngle += angleStep;
 				position.x = Mathf.Cos(m_screwAngle * 0.017453292f) * m_screwR + m_firstPosition.x;
 				position.y = Mathf.Sin(m_screwAngle * 0.017453292f) * m_screwR + m_firstPosition.y;
 				m_transform.position = position;

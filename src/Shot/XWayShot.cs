@@ -36,12 +36,12 @@ namespace Shot
 		}
 		public override void Fire(Vector2 pos, float angle)
 		{
-			float num = m_nowRange;
+			float range = m_nowRange;
 			// When a range table is set it overrides the fan width, and the table is walked in a
 			// cycle.
 			if (m_rangeTable.Length > 0)
 			{
-				num = m_rangeTable[m_rangeIndex];
+				range = m_rangeTable[m_rangeIndex];
 				m_rangeIndex = (m_rangeIndex + 1) % m_rangeTable.Length;
 			}
 			if (m_nowShotCount > 1)
@@ -50,7 +50,7 @@ namespace Shot
 				{
 					// The spread term i/(n-1) - 0.5 runs from -0.5 to 0.5; for example 3 shots at
 					// 45 degrees go out at -22.5, 0 and +22.5.
-					Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + num * ((float)i / (float)(m_nowShotCount - 1) - 0.5f));
+					Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + range * ((float)i / (float)(m_nowShotCount - 1) - 0.5f));
 				}
 			}
 			else
