@@ -70,13 +70,13 @@ namespace Action
             Vector3 temp;
             temp = m_transform.position;
 
-            float aaaa = m_t * m_t;
-            float bbbb = (1 - m_t) * (1 - m_t);
-            float cccc = 2 * (1 - m_t) * m_t;
+            float endWeight = m_t * m_t;
+            float startWeight = (1 - m_t) * (1 - m_t);
+            float controlWeight = 2 * (1 - m_t) * m_t;
 
             // Bernstein weights: at t = 0.5 they are 0.25, 0.5 and 0.25.
-            temp.x = bbbb * m_start.x + cccc * (m_pointA.x + m_start.x) + aaaa * (m_pointB.x + m_start.x);
-            temp.y = bbbb * m_start.y + cccc * (m_pointA.y + m_start.y) + aaaa * (m_pointB.y + m_start.y);
+            temp.x = startWeight * m_start.x + controlWeight * (m_pointA.x + m_start.x) + endWeight * (m_pointB.x + m_start.x);
+            temp.y = startWeight * m_start.y + controlWeight * (m_pointA.y + m_start.y) + endWeight * (m_pointB.y + m_start.y);
 
             m_transform.position = temp;
 

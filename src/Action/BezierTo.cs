@@ -65,13 +65,13 @@ namespace Action
 			Vector3 temp;
 			temp = m_transform.position;
 
-			float aaaa = m_t * m_t;
-			float bbbb = (1 - m_t) * (1 - m_t);
-			float cccc = 2 * (1 - m_t) * m_t;
+			float endWeight = m_t * m_t;
+			float startWeight = (1 - m_t) * (1 - m_t);
+			float controlWeight = 2 * (1 - m_t) * m_t;
 
 			// At t = 1 this gives exactly m_pointB; at t = 0 it gives the captured start.
-			temp.x = bbbb * m_start.x + cccc * m_pointA.x + aaaa * m_pointB.x;
-			temp.y = bbbb * m_start.y + cccc * m_pointA.y + aaaa * m_pointB.y;
+			temp.x = startWeight * m_start.x + controlWeight * m_pointA.x + endWeight * m_pointB.x;
+			temp.y = startWeight * m_start.y + controlWeight * m_pointA.y + endWeight * m_pointB.y;
 
 			m_transform.position = temp;
 
