@@ -43,7 +43,7 @@ namespace Shot
 			if( m_timeCount >= m_bulletChangeTime[m_difficulty] )
 			{
 				m_timeCount = 0;
-				Transform transform = null;
+				Transform bulletTransform = null;
 				GameObject newObject = null;
 				Bullet newBullet = null;
 
@@ -60,9 +60,9 @@ namespace Shot
 					// Bullets whose object is already gone are skipped rather than converted.
 					if( bullet.gameObject != null )
 					{
-						transform = bullet.gameObject.transform;
+						bulletTransform = bullet.gameObject.transform;
 
-						newObject = Object.Instantiate( m_newBulletPrefab, transform.position, Quaternion.identity ) as GameObject;
+						newObject = Object.Instantiate( m_newBulletPrefab, bulletTransform.position, Quaternion.identity ) as GameObject;
 						newBullet = newObject.GetComponent<Bullet>();
 						// The new bullet keeps the old heading but takes the configured change
 						// speed, not the emitter's speed.
@@ -71,7 +71,7 @@ namespace Shot
 
 						if( m_changeEffectPrefab != null )
 						{
-							GameObject effect = Object.Instantiate( m_changeEffectPrefab, transform.position, Quaternion.identity ) as GameObject;
+							GameObject effect = Object.Instantiate( m_changeEffectPrefab, bulletTransform.position, Quaternion.identity ) as GameObject;
 							// The change effect is destroyed after one second.
 							Destroy( effect, 1 );
 						}

@@ -64,7 +64,7 @@ namespace Shot
 
 		void Change()
 		{
-			Transform transform = null;
+			Transform bulletTransform = null;
 			GameObject newObject = null;
 			Bullet newBullet = null;
 
@@ -80,16 +80,16 @@ namespace Shot
 			{				
 				if( bullet.gameObject != null )
 				{
-					transform = bullet.gameObject.transform;
+					bulletTransform = bullet.gameObject.transform;
 
-					newObject = Object.Instantiate( m_newBulletPrefab, transform.position, Quaternion.identity ) as GameObject;
+					newObject = Object.Instantiate( m_newBulletPrefab, bulletTransform.position, Quaternion.identity ) as GameObject;
 					newBullet = newObject.GetComponent<Bullet>();
 					newBullet.speed = m_newBulletSpeed[m_difficulty];
 					newBullet.shotAngle = bullet.shotAngle;
 
 					if( m_changeEffectPrefab != null )
 					{
-						GameObject effect = Object.Instantiate( m_changeEffectPrefab, transform.position, Quaternion.identity ) as GameObject;
+						GameObject effect = Object.Instantiate( m_changeEffectPrefab, bulletTransform.position, Quaternion.identity ) as GameObject;
 						Destroy( effect, 1 );
 					}
 

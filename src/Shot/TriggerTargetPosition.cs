@@ -41,10 +41,10 @@ namespace Shot
 				return GameManager.Instance.playerTransform;
 			}
 			Transform result = null;
-			GameObject gameObject = GameObject.FindGameObjectWithTag(tag);
-			if (gameObject != null)
+			GameObject target = GameObject.FindGameObjectWithTag(tag);
+			if (target != null)
 			{
-				result = gameObject.GetComponent<Transform>();
+				result = target.GetComponent<Transform>();
 			}
 			return result;
 		}
