@@ -45,7 +45,7 @@ namespace Shot
                 {
                     // With two bullets the offsets are -0.5 and +0.5 of the range, so at 360 they
                     // sit 180 degrees either side of the base angle.
-                    Bullet obj = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / (float)1) - 0.5f)));
+                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / (float)1) - 0.5f)));
                 }
 
                 m_t += m_countUp;
@@ -64,7 +64,7 @@ namespace Shot
                 {
                     // Offsets are -0.5, 0 and +0.5 of m_range, so 60 gives -30, 0 and +30 around
                     // the swept angle.
-                    Bullet obj = CreateBullet(m_bulletPrefab, pos, m_ang + angle + (m_range * (((float)i / 2) - 0.5f)));
+                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, m_ang + angle + (m_range * (((float)i / 2) - 0.5f)));
                 }
 
                 m_ang += (m_waveSpeed * m_waveDir);

@@ -29,12 +29,12 @@ namespace Shot
             float x = 0;
             float y = 0;
             float bulletAngle = 0;
-            float chokusa = 0;
+            float ringAngle = 0;
 
             for (int j = 0; j < cnt2; ++j)
             {
                 // Angle shared by one ring, turned by the aim angle.
-                chokusa = degAngle2 * j + angle;
+                ringAngle = degAngle2 * j + angle;
                 for (int i = 0; i < cnt1; ++i)
                 {
                     //弾を生成する。
@@ -43,7 +43,7 @@ namespace Shot
                     y = Mathf.Sin(bulletAngle) * m_radius[m_difficulty] + pos.y;
 
 					// 弾を発射する
-					Bullet prefabBullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), chokusa);
+					Bullet prefabBullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), ringAngle);
                 }
             }
         }

@@ -65,7 +65,7 @@ namespace Shot
             }
 
             // プレイヤーを狙った方向へ移動する弾を生成.
-            Bullet obj = CreateBullet(m_bulletPrefab, dir, angle+shotZ);
+            Bullet bullet = CreateBullet(m_bulletPrefab, dir, angle+shotZ);
         }
     }
 }

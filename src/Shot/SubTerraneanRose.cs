@@ -51,16 +51,16 @@ namespace Shot
             float shotRange = 360f / shotCount;
             float x = 0;
             float y = 0;
-            float x_y = 0;
+            float radian = 0;
             BulletList list = new BulletList();
             for (int i = 0; i < shotCount; i++)
             {
-                x_y = ((i * shotRange) + angle) * Mathf.Deg2Rad;
-                x = Mathf.Cos(x_y) * m_radius[m_difficulty] + pos.x;
-                y = Mathf.Sin(x_y) * m_radius[m_difficulty] + pos.y;
+                radian = ((i * shotRange) + angle) * Mathf.Deg2Rad;
+                x = Mathf.Cos(radian) * m_radius[m_difficulty] + pos.x;
+                y = Mathf.Sin(radian) * m_radius[m_difficulty] + pos.y;
 
                 // Each bullet faces outward along its own position angle.
-                Bullet bullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), x_y * Mathf.Rad2Deg);
+                Bullet bullet = CreateBullet(m_bulletPrefab, new Vector2(x, y), radian * Mathf.Rad2Deg);
                 list.m_bulletList.Add(bullet);
             }
 
