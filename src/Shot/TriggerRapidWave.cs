@@ -59,7 +59,7 @@ namespace Shot
 					{
 						m_angle = 0f;
 					}
-					m_wave = m_waveAngle[m_difficulty] * Mathf.Sin(m_angle * 0.017453292f);
+					m_wave = m_waveAngle[m_difficulty] * Mathf.Sin(m_angle * Mathf.Deg2Rad);
 				}
 				else
 				{

@@ -40,8 +40,8 @@ namespace Shot
 				Vector3 position = new Vector3(0f, 0f, 0f);
 				float angleStep = m_screwS * deltaTime;
 				m_screwAngle += angleStep;
-				position.x = Mathf.Cos(m_screwAngle * 0.017453292f) * m_screwR + m_firstPosition.x;
-				position.y = Mathf.Sin(m_screwAngle * 0.017453292f) * m_screwR + m_firstPosition.y;
+				position.x = Mathf.Cos(m_screwAngle * Mathf.Deg2Rad) * m_screwR + m_firstPosition.x;
+				position.y = Mathf.Sin(m_screwAngle * Mathf.Deg2Rad) * m_screwR + m_firstPosition.y;
 				m_transform.position = position;
 				m_triggerTimeCount += deltaTime;
 				// The shot direction follows the orbit angle, so shots fan out as the emitter

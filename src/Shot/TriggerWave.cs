@@ -34,7 +34,7 @@ namespace Shot
 				{
 					m_time = 0f;
 				}
-				m_wave = m_waveAngle[m_difficulty] * Mathf.Sin(m_time * 0.017453292f);
+				m_wave = m_waveAngle[m_difficulty] * Mathf.Sin(m_time * Mathf.Deg2Rad);
 			}
 			else
 			{
