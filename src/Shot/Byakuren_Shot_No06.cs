@@ -28,14 +28,14 @@ namespace Shot
 			float lineAngle = Mathf.Atan2(dy, dx);
 			// The turn angle is spread across the line; for example 720 over 8 bullets gives 90
 			// degrees per bullet.
-			float angleStep = m_angle / (float)bulletCount;
+			float angleStep = m_angle / bulletCount;
 			for (int i = 0; i < bulletCount; i++)
 			{
-				point.x = Mathf.Cos(lineAngle) * (m_space * (float)i);
-				point.y = Mathf.Sin(lineAngle) * (m_space * (float)i);
+				point.x = Mathf.Cos(lineAngle) * (m_space * i);
+				point.y = Mathf.Sin(lineAngle) * (m_space * i);
 				// lineAngle is in radians, and the multiplier converts it to degrees before it is added
 				// to the turn angle.
-				Bullet bullet = CreateBullet(m_bulletPrefab, pos + point, angleStep * (float)i + lineAngle * 57.29578f);
+				Bullet bullet = CreateBullet(m_bulletPrefab, pos + point, angleStep * i + lineAngle * 57.29578f);
 				bullet.waitTime = m_waitTime;
 			}
 			m_positionIndex = (m_positionIndex + 1) % m_positions.Length;

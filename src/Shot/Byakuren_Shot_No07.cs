@@ -45,7 +45,7 @@ namespace Shot
                 {
                     // With two bullets the offsets are -0.5 and +0.5 of the range, so at 360 they
                     // sit 180 degrees either side of the base angle.
-                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / (float)1) - 0.5f)));
+                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / 1f) - 0.5f)));
                 }
 
                 m_t += m_countUp;

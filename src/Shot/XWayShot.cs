@@ -50,7 +50,7 @@ namespace Shot
 				{
 					// The spread term i/(n-1) - 0.5 runs from -0.5 to 0.5; for example 3 shots at
 					// 45 degrees go out at -22.5, 0 and +22.5.
-					Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + range * ((float)i / (float)(m_nowShotCount - 1) - 0.5f));
+					Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + range * ((float)i / (m_nowShotCount - 1) - 0.5f));
 				}
 			}
 			else
