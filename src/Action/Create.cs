@@ -34,20 +34,20 @@ namespace Action
             {
                 m_timeCount = 0;
 
-                GameObject obj;
+                GameObject instance;
 
                 if (m_nowPosition)
                 {
-                    obj = Instantiate(m_prefab, transform.position + m_position, Quaternion.identity) as GameObject;
+                    instance = Instantiate(m_prefab, transform.position + m_position, Quaternion.identity) as GameObject;
                 }
                 else
                 {
-                    obj = Instantiate(m_prefab, m_position, Quaternion.identity) as GameObject;
+                    instance = Instantiate(m_prefab, m_position, Quaternion.identity) as GameObject;
                 }
 
                 if (m_child)
                 {
-                    obj.transform.SetParent(transform, true);
+                    instance.transform.SetParent(transform, true);
                 }
 
                 return false;

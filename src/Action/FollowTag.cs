@@ -19,13 +19,13 @@ namespace Action
 
             if (m_followTarget == null)
             {
-                GameObject obj = GameObject.FindWithTag(m_targetTag);
+                GameObject target = GameObject.FindWithTag(m_targetTag);
 
                 // With no tagged object the target stays null and the follow simply does nothing
                 // each frame.
-                if (obj != null)
+                if (target != null)
                 {
-                    m_followTarget = obj.GetComponent<Transform>();
+                    m_followTarget = target.GetComponent<Transform>();
                 }
             }
         }

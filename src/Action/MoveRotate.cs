@@ -44,11 +44,11 @@ namespace Action
             // m_target is used.
             if (m_targetTag.Length > 0)
             {
-                GameObject obj = GameObject.FindWithTag(m_targetTag);
+                GameObject target = GameObject.FindWithTag(m_targetTag);
 
-                if (obj != null)
+                if (target != null)
                 {
-                    m_target = obj.transform;
+                    m_target = target.transform;
                 }
             }
 

@@ -276,8 +276,8 @@ public class Boss : EnemyBase
 	{
 		base.OnDestroyEx();
 		if(m_deathEffectPrefab != null) {
-			var obj = Instantiate(m_deathEffectPrefab, transform.position, Quaternion.identity) as GameObject;
-			Destroy(obj, m_deathEffectLifeTime);
+			var effect = Instantiate(m_deathEffectPrefab, transform.position, Quaternion.identity) as GameObject;
+			Destroy(effect, m_deathEffectLifeTime);
 		}
 		
 

@@ -56,8 +56,8 @@ public class Enemy : EnemyBase {
 
 		if (m_weaponPrefab != null) {
 			// 子供として武器のPrefabを生成
-			var obj = GameObject.Instantiate<GameObject>(m_weaponPrefab);
-			obj.transform.SetParent(m_transform, false);
+			var weapon = GameObject.Instantiate<GameObject>(m_weaponPrefab);
+			weapon.transform.SetParent(m_transform, false);
 		}
 
 		// Starts disabled so it cannot be hurt until the invincibility time passes.
@@ -141,8 +141,8 @@ public class Enemy : EnemyBase {
 
 		if (m_deathEffectPrefab != null) {
 			var rotate = Quaternion.Euler(new Vector3(0, 0, Random.Range(0, 360)));
-            var obj = Instantiate(m_deathEffectPrefab, transform.position, rotate) as GameObject;
-            Destroy(obj, 2.0f);
+            var effect = Instantiate(m_deathEffectPrefab, transform.position, rotate) as GameObject;
+            Destroy(effect, 2.0f);
 		}
 
 		// Unschedules before destroying so no more updates run on this frame's remaining ticks.

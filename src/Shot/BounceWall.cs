@@ -42,11 +42,11 @@ using UnityEngine;
         }
 
         public override void HitStay(object o) {
-            GameObject obj = o as GameObject;
+            GameObject hitObject = o as GameObject;
             // Only objects with m_targetTag are affected; HitStay fires every frame of contact, so
             // the count limits repeats.
-            if (m_targetTag == obj.tag) {
-                Bullet bul = obj.GetComponent<Bullet>();
+            if (m_targetTag == hitObject.tag) {
+                Bullet bul = hitObject.GetComponent<Bullet>();
                 if (bul != null) {
                     // Bullets with no reflections left pass through untouched.
                     if (bul.reflectCount > 0) {
@@ -55,7 +55,7 @@ using UnityEngine;
                             // The replacement path zeroes the count so the old bullet, which
                             // lingers until DestroyEx takes effect, cannot trigger another spawn.
                             bul.reflectCount = 0;
-                            GameObject newBul = Instantiate(m_changeBulletPrefab, obj.transform.position, Quaternion.identity) as GameObject;
+                            GameObject newBul = Instantiate(m_changeBulletPrefab, hitObject.transform.position, Quaternion.identity) as GameObject;
 
                             Bullet changeBul = newBul.GetComponent<Bullet>();
                             changeBul.shotAngle = bul.shotAngle;
@@ -71,7 +71,7 @@ using UnityEngine;
                                 changeBul.speed = bul.speed;
                             }
 
-                            MonoBehaviourEx.DestroyEx(obj);
+                            MonoBehaviourEx.DestroyEx(hitObject);
                         }
                         else {
                             bul.Reflect(m_dirX, m_dirY, false);

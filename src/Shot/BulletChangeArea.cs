@@ -22,17 +22,17 @@ namespace Shot {
 
         //Hit
         public override void HitStay(object o) {
-            GameObject obj = o as GameObject;
+            GameObject hitObject = o as GameObject;
 
-            if(m_targetTag == obj.tag){
-                Bullet bullet = obj.GetComponent<Bullet>();
+            if(m_targetTag == hitObject.tag){
+                Bullet bullet = hitObject.GetComponent<Bullet>();
 
                 if (bullet != null) {
 
                     // Only bullets that still have reflect count are swapped. Resetting it to 0
                     // stops a second swap before the old object is removed.
                     if (bullet.reflectCount > 0) {
-                        GameObject newBulletObj = Instantiate(m_changeBulletPrefab, obj.transform.position, Quaternion.identity) as GameObject;
+                        GameObject newBulletObj = Instantiate(m_changeBulletPrefab, hitObject.transform.position, Quaternion.identity) as GameObject;
                         Bullet newBullet = newBulletObj.GetComponent<Bullet>();
 
                         newBullet.shotAngle = bullet.shotAngle;
@@ -40,7 +40,7 @@ namespace Shot {
                         // Awake.
                         newBullet.speed = m_newSpeed[m_difficulty];
                         bullet.reflectCount = 0;
-                        DestroyEx(obj);
+                        DestroyEx(hitObject);
                     }
                 }
             }

@@ -12,17 +12,17 @@ namespace Shot {
 
         //Hit
         public override void HitStay(object o) {
-            GameObject obj = o as GameObject;
+            GameObject hitObject = o as GameObject;
 
             // Only bullets with m_targetTag whose id equals this area's id are removed.
-            if (obj.tag == m_targetTag) {
-                Bullet bullet = obj.GetComponent<Bullet>();
+            if (hitObject.tag == m_targetTag) {
+                Bullet bullet = hitObject.GetComponent<Bullet>();
 
                 if (bullet.id == m_id) {
                     if (m_destroyEffectPrefab != null) {
-                        Instantiate(m_destroyEffectPrefab, obj.transform.position, Quaternion.identity);
+                        Instantiate(m_destroyEffectPrefab, hitObject.transform.position, Quaternion.identity);
                     }
-                    DestroyEx(obj);
+                    DestroyEx(hitObject);
                 }
             }
         }
