@@ -54,10 +54,9 @@ namespace Shot
 				m_timeCount = 0f;
 				m_soundPlayer.playSE(m_shotSEName);
 				RapidFire(deltaTime, m_shotAngle[m_difficulty] + m_rapidRotate + m_rotate);
-				ShotObject shot = m_shot;
 				// This changes the shared shot object, so every later shot in the burst is faster;
 				// for example a lag of 0.5 over 5 shots adds 2.0 before the reset.
-				shot.bulletSpeed += m_speedLag[m_difficulty];
+				m_shot.bulletSpeed += m_speedLag[m_difficulty];
 				m_rapidRotate += m_rapidAngleShift[m_difficulty];
 				// This keeps the accumulated offset within one turn; because it snaps to zero, a
 				// shift that does not divide 360 loses its remainder.

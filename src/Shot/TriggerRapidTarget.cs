@@ -87,8 +87,7 @@ namespace Shot
 					// so the burst still ends on time.
 					m_targetTrans = SearchTarget(m_targetTag);
 				}
-				ShotObject shot = m_shot;
-				shot.bulletSpeed += m_speedLag[m_difficulty];
+				m_shot.bulletSpeed += m_speedLag[m_difficulty];
 				m_rapidRotate += m_rapidAngleShift[m_difficulty];
 				if (m_rapidRotate >= 360f || m_rapidRotate <= -360f)
 				{
