@@ -67,12 +67,12 @@ namespace Action
 
         public override bool RunAction(float deltaTime)
         {
-            float speed = deltaTime * m_inertia;
+            float inertia = deltaTime * m_inertia;
         
             // The centre closes deltaTime times m_inertia of the gap on x and y each frame, so it
             // lags a moving target.
-            m_centerPos.x += (m_target.position.x - m_centerPos.x) * speed;
-            m_centerPos.y += (m_target.position.y - m_centerPos.y) * speed;
+            m_centerPos.x += (m_target.position.x - m_centerPos.x) * inertia;
+            m_centerPos.y += (m_target.position.y - m_centerPos.y) * inertia;
 
             Vector3 temp = m_centerPos;
 
