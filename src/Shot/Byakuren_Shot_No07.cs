@@ -13,7 +13,7 @@ namespace Shot
         private const int SHOT_RANGE_1 = 360;
 
         //フラグ
-        private bool m_flag = false;
+        private bool m_narrowDone = false;
         //線形補間させる変数
         private float m_t = 0;
         //移動した回数
@@ -39,7 +39,7 @@ namespace Shot
         public override void Fire(Vector2 pos, float angle)
         {
 
-            if (!m_flag)
+            if (!m_narrowDone)
             {
                 for (int i = 0; i < SHOT_COUNT_1; i++)
                 {
@@ -54,7 +54,7 @@ namespace Shot
                 // Once the range reaches m_range this phase ends and is never entered again.
                 if (m_t >= 1.0f)
                 {
-                    m_flag = true;
+                    m_narrowDone = true;
                 }
             }
             //最初のフラグが経ったら 
