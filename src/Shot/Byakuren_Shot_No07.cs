@@ -13,7 +13,7 @@ namespace Shot
         private const int SHOT_RANGE_1 = 360;
 
         //フラグ
-        private bool m_flag = false;
+        private bool m_narrowDone = false;
         //線形補間させる変数
         private float m_t = 0;
         //移動した回数
@@ -39,13 +39,13 @@ namespace Shot
         public override void Fire(Vector2 pos, float angle)
         {
 
-            if (!m_flag)
+            if (!m_narrowDone)
             {
                 for (int i = 0; i < SHOT_COUNT_1; i++)
                 {
                     // With two bullets the offsets are -0.5 and +0.5 of the range, so at 360 they
                     // sit 180 degrees either side of the base angle.
-                    Bullet obj = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / (float)1) - 0.5f)));
+                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, angle + (m_nowRange * ((i / 1f) - 0.5f)));
                 }
 
                 m_t += m_countUp;
@@ -54,7 +54,7 @@ namespace Shot
                 // Once the range reaches m_range this phase ends and is never entered again.
                 if (m_t >= 1.0f)
                 {
-                    m_flag = true;
+                    m_narrowDone = true;
                 }
             }
             //最初のフラグが経ったら 
@@ -64,7 +64,7 @@ namespace Shot
                 {
                     // Offsets are -0.5, 0 and +0.5 of m_range, so 60 gives -30, 0 and +30 around
                     // the swept angle.
-                    Bullet obj = CreateBullet(m_bulletPrefab, pos, m_ang + angle + (m_range * (((float)i / 2) - 0.5f)));
+                    Bullet bullet = CreateBullet(m_bulletPrefab, pos, m_ang + angle + (m_range * (((float)i / 2) - 0.5f)));
                 }
 
                 m_ang += (m_waveSpeed * m_waveDir);
