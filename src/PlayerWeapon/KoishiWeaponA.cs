@@ -154,20 +154,20 @@ namespace PlayerWeapon
                 {
                     if(m_input.GetButton1() || Singleton<GameManager>.Instance.autoShot)
                     {
-                        Vector2 us = m_playerTrans.position;
+                        Vector2 playerPos = m_playerTrans.position;
 
                         GameObject obj = null;
                         Bullet b = null;
 
                         // Twin main shots 0.08 to either side of the player and slightly above it.
                         // An angle of 90 means straight up.
-                        obj = (GameObject)GameObject.Instantiate(m_mainBulletPrefab, new Vector2(us.x + 0.08f, us.y + 0.07f), Quaternion.identity);
+                        obj = (GameObject)GameObject.Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + 0.08f, playerPos.y + 0.07f), Quaternion.identity);
                         b = obj.GetComponent<Bullet>();
                         b.speed = 12f;
                         b.shotAngle = 90f;
                         b.attack = m_mainAttack;
 
-                        obj = (GameObject)GameObject.Instantiate(m_mainBulletPrefab, new Vector2(us.x + -0.08f, us.y + 0.07f), Quaternion.identity);
+                        obj = (GameObject)GameObject.Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + -0.08f, playerPos.y + 0.07f), Quaternion.identity);
                         b = obj.GetComponent<Bullet>();
                         b.speed = 12f;
                         b.shotAngle = 90f;
@@ -248,10 +248,10 @@ namespace PlayerWeapon
         /// </summary>
         void UpdateNormalMove(float deltaTime)
         {
-            Vector2 um0 = m_objTrans[0].localPosition;
-            Vector2 um1 = m_objTrans[1].localPosition;
-            Vector2 um2 = m_objTrans[2].localPosition;
-            Vector2 um3 = m_objTrans[3].localPosition;
+            Vector2 pos0 = m_objTrans[0].localPosition;
+            Vector2 pos1 = m_objTrans[1].localPosition;
+            Vector2 pos2 = m_objTrans[2].localPosition;
+            Vector2 pos3 = m_objTrans[3].localPosition;
             Vector2 dist0 = Vector2.zero;
             Vector2 dist1 = Vector2.zero;
             Vector2 dist2 = Vector2.zero;
@@ -263,54 +263,54 @@ namespace PlayerWeapon
             switch ((int)m_power)
             {
             case 1:
-                dist0.x = (0f - um0.x) * add;
-                dist0.y = (0.3f - um0.y) * add;
+                dist0.x = (0f - pos0.x) * add;
+                dist0.y = (0.3f - pos0.y) * add;
                 m_shotAngle[0] = 90f;
                 break;
             case 2:
-                dist0.x = (-0.3f - um0.x) * add;
-                dist0.y = (0f - um0.y) * add;
-                dist1.x = (0.3f - um1.x) * add;
-                dist1.y = (0f - um1.y) * add;
+                dist0.x = (-0.3f - pos0.x) * add;
+                dist0.y = (0f - pos0.y) * add;
+                dist1.x = (0.3f - pos1.x) * add;
+                dist1.y = (0f - pos1.y) * add;
                 // Spread formation: the outer pods angle out 20 degrees, so 110 is up-left and 70
                 // is up-right.
                 m_shotAngle[0] = 110f;
                 m_shotAngle[1] = 70f;
                 break;
             case 3:
-                dist0.x = (-0.3f - um0.x) * add;
-                dist0.y = (-0.05f - um0.y) * add;
-                dist1.x = (0.3f - um1.x) * add;
-                dist1.y = (-0.05f - um1.y) * add;
-                dist2.x = (0f - um2.x) * add;
-                dist2.y = (-0.3f - um2.y) * add;
+                dist0.x = (-0.3f - pos0.x) * add;
+                dist0.y = (-0.05f - pos0.y) * add;
+                dist1.x = (0.3f - pos1.x) * add;
+                dist1.y = (-0.05f - pos1.y) * add;
+                dist2.x = (0f - pos2.x) * add;
+                dist2.y = (-0.3f - pos2.y) * add;
                 m_shotAngle[0] = 110f;
                 m_shotAngle[1] = 70f;
                 m_shotAngle[2] = 90f;
                 break;
             case 4:
-                dist0.x = (-0.3f - um0.x) * add;
-                dist0.y = (-0.05f - um0.y) * add;
-                dist1.x = (0.3f - um1.x) * add;
-                dist1.y = (-0.05f - um1.y) * add;
-                dist2.x = (-0.15f - um2.x) * add;
-                dist2.y = (-0.2f - um2.y) * add;
-                dist3.x = (0.15f - um3.x) * add;
-                dist3.y = (-0.2f - um3.y) * add;
+                dist0.x = (-0.3f - pos0.x) * add;
+                dist0.y = (-0.05f - pos0.y) * add;
+                dist1.x = (0.3f - pos1.x) * add;
+                dist1.y = (-0.05f - pos1.y) * add;
+                dist2.x = (-0.15f - pos2.x) * add;
+                dist2.y = (-0.2f - pos2.y) * add;
+                dist3.x = (0.15f - pos3.x) * add;
+                dist3.y = (-0.2f - pos3.y) * add;
                 m_shotAngle[0] = 110f;
                 m_shotAngle[1] = 70f;
                 m_shotAngle[2] = 100f;
                 m_shotAngle[3] = 80f;
                 break;
             }
-            m_pos[0].x = um0.x + dist0.x;
-            m_pos[0].y = um0.y + dist0.y;
-            m_pos[1].x = um1.x + dist1.x;
-            m_pos[1].y = um1.y + dist1.y;
-            m_pos[2].x = um2.x + dist2.x;
-            m_pos[2].y = um2.y + dist2.y;
-            m_pos[3].x = um3.x + dist3.x;
-            m_pos[3].y = um3.y + dist3.y;
+            m_pos[0].x = pos0.x + dist0.x;
+            m_pos[0].y = pos0.y + dist0.y;
+            m_pos[1].x = pos1.x + dist1.x;
+            m_pos[1].y = pos1.y + dist1.y;
+            m_pos[2].x = pos2.x + dist2.x;
+            m_pos[2].y = pos2.y + dist2.y;
+            m_pos[3].x = pos3.x + dist3.x;
+            m_pos[3].y = pos3.y + dist3.y;
             m_objTrans[0].localPosition = m_pos[0];
             m_objTrans[1].localPosition = m_pos[1];
             m_objTrans[2].localPosition = m_pos[2];
@@ -322,10 +322,10 @@ namespace PlayerWeapon
         /// </summary>
         void UpdateSlowMove(float deltaTime)
         {
-            Vector2 um0 = m_objTrans[0].localPosition;
-            Vector2 um1 = m_objTrans[1].localPosition;
-            Vector2 um2 = m_objTrans[2].localPosition;
-            Vector2 um3 = m_objTrans[3].localPosition;
+            Vector2 pos0 = m_objTrans[0].localPosition;
+            Vector2 pos1 = m_objTrans[1].localPosition;
+            Vector2 pos2 = m_objTrans[2].localPosition;
+            Vector2 pos3 = m_objTrans[3].localPosition;
             Vector2 dist0 = Vector2.zero;
             Vector2 dist1 = Vector2.zero;
             Vector2 dist2 = Vector2.zero;
@@ -335,52 +335,52 @@ namespace PlayerWeapon
             switch ((int)m_power)
             {
             case 1:
-                dist0.x = (0f - um0.x) * add;
-                dist0.y = (0.25f - um0.y) * add;
+                dist0.x = (0f - pos0.x) * add;
+                dist0.y = (0.25f - pos0.y) * add;
                 m_shotAngle[0] = 90f;
                 break;
             case 2:
-                dist0.x = (-0.08f - um0.x) * add;
-                dist0.y = (0.25f - um0.y) * add;
-                dist1.x = (0.08f - um1.x) * add;
-                dist1.y = (0.25f - um1.y) * add;
+                dist0.x = (-0.08f - pos0.x) * add;
+                dist0.y = (0.25f - pos0.y) * add;
+                dist1.x = (0.08f - pos1.x) * add;
+                dist1.y = (0.25f - pos1.y) * add;
                 m_shotAngle[0] = 90f;
                 m_shotAngle[1] = 90f;
                 break;
             case 3:
-                dist0.x = (-0.1f - um0.x) * add;
-                dist0.y = (0.22f - um0.y) * add;
-                dist1.x = (0.1f - um1.x) * add;
-                dist1.y = (0.22f - um1.y) * add;
-                dist2.x = (0f - um2.x) * add;
-                dist2.y = (0.25f - um2.y) * add;
+                dist0.x = (-0.1f - pos0.x) * add;
+                dist0.y = (0.22f - pos0.y) * add;
+                dist1.x = (0.1f - pos1.x) * add;
+                dist1.y = (0.22f - pos1.y) * add;
+                dist2.x = (0f - pos2.x) * add;
+                dist2.y = (0.25f - pos2.y) * add;
                 m_shotAngle[0] = 90f;
                 m_shotAngle[1] = 90f;
                 m_shotAngle[2] = 90f;
                 break;
             case 4:
-                dist0.x = (-0.08f - um0.x) * add;
-                dist0.y = (0.24f - um0.y) * add;
-                dist1.x = (0.08f - um1.x) * add;
-                dist1.y = (0.24f - um1.y) * add;
-                dist2.x = (-0.17f - um2.x) * add;
-                dist2.y = (0.14f - um2.y) * add;
-                dist3.x = (0.17f - um3.x) * add;
-                dist3.y = (0.14f - um3.y) * add;
+                dist0.x = (-0.08f - pos0.x) * add;
+                dist0.y = (0.24f - pos0.y) * add;
+                dist1.x = (0.08f - pos1.x) * add;
+                dist1.y = (0.24f - pos1.y) * add;
+                dist2.x = (-0.17f - pos2.x) * add;
+                dist2.y = (0.14f - pos2.y) * add;
+                dist3.x = (0.17f - pos3.x) * add;
+                dist3.y = (0.14f - pos3.y) * add;
                 m_shotAngle[0] = 90f;
                 m_shotAngle[1] = 90f;
                 m_shotAngle[2] = 90f;
                 m_shotAngle[3] = 90f;
                 break;
             }
-            m_pos[0].x = um0.x + dist0.x;
-            m_pos[0].y = um0.y + dist0.y;
-            m_pos[1].x = um1.x + dist1.x;
-            m_pos[1].y = um1.y + dist1.y;
-            m_pos[2].x = um2.x + dist2.x;
-            m_pos[2].y = um2.y + dist2.y;
-            m_pos[3].x = um3.x + dist3.x;
-            m_pos[3].y = um3.y + dist3.y;
+            m_pos[0].x = pos0.x + dist0.x;
+            m_pos[0].y = pos0.y + dist0.y;
+            m_pos[1].x = pos1.x + dist1.x;
+            m_pos[1].y = pos1.y + dist1.y;
+            m_pos[2].x = pos2.x + dist2.x;
+            m_pos[2].y = pos2.y + dist2.y;
+            m_pos[3].x = pos3.x + dist3.x;
+            m_pos[3].y = pos3.y + dist3.y;
             m_objTrans[0].localPosition = m_pos[0];
             m_objTrans[1].localPosition = m_pos[1];
             m_objTrans[2].localPosition = m_pos[2];
