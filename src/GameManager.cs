@@ -720,22 +720,22 @@ public class GameManager : Singleton<GameManager>
 	/// </summary>
 	public bool SaveConfig()
 	{
-		string baseDir = System.String.Empty;
+		string path = System.String.Empty;
 
 		try
 		{
 			if(Application.platform == RuntimePlatform.Android)
 			{
-				baseDir = Application.persistentDataPath + "/config.cfg";
+				path = Application.persistentDataPath + "/config.cfg";
 			}
 			else
 			{
 				// The subfolder must exist before writing. CreateDirectory does nothing if it is
 				// already there.
 				System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME);
-				baseDir = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/config.cfg";
+				path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/config.cfg";
 			}
-			SaveObject.SaveXML<ConfigData>(baseDir, m_configData);
+			SaveObject.SaveXML<ConfigData>(path, m_configData);
 		}
 		catch(System.Exception)
 		{
@@ -752,18 +752,18 @@ public class GameManager : Singleton<GameManager>
 	/// </summary>
 	public bool LoadConfig()
 	{
-		string baseDir = System.String.Empty;
+		string path = System.String.Empty;
 		try
 		{
 			if(Application.platform == RuntimePlatform.Android)
 			{
-				baseDir = Application.persistentDataPath + "/config.cfg";
+				path = Application.persistentDataPath + "/config.cfg";
 			}
 			else
 			{
-				baseDir = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/config.cfg";
+				path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/config.cfg";
 			}
-			ConfigData data = SaveObject.LoadXML<ConfigData>(baseDir);
+			ConfigData data = SaveObject.LoadXML<ConfigData>(path);
 			
 			if(data != null)
 			{
@@ -874,19 +874,19 @@ public class GameManager : Singleton<GameManager>
 	/// </summary>
 	public bool GameData_Save()
 	{
-		string baseDir = System.String.Empty;
+		string path = System.String.Empty;
 		try
 		{
 			if(Application.platform == RuntimePlatform.Android)
 			{
-				baseDir = Application.persistentDataPath + "/save.data";
+				path = Application.persistentDataPath + "/save.data";
 			}
 			else
 			{
 				System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME);
-				baseDir = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
+				path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
 			}
-			SaveObject.SaveAES(baseDir,SAVEDATA_KEYWORD_2,m_saveData);
+			SaveObject.SaveAES(path,SAVEDATA_KEYWORD_2,m_saveData);
 		}
 		catch(System.Exception ex)
 		{
@@ -902,17 +902,17 @@ public class GameManager : Singleton<GameManager>
 	/// </summary>
 	public SaveData LoadData_Ver1()
 	{
-		string baseDir = System.String.Empty;
+		string path = System.String.Empty;
 		
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			baseDir = Application.persistentDataPath + "/save.data";
+			path = Application.persistentDataPath + "/save.data";
 		}
 		else
 		{
-			baseDir = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
+			path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
 		}
-		return (SaveObject.LoadAES(baseDir,SAVEDATA_KEYWORD_1) as SaveData);
+		return (SaveObject.LoadAES(path,SAVEDATA_KEYWORD_1) as SaveData);
 	}
 
 	/// <summary>
@@ -920,18 +920,18 @@ public class GameManager : Singleton<GameManager>
 	/// </summary>
 	public GameData.SaveData LoadData_Ver2()
 	{
-		string baseDir = System.String.Empty;
+		string path = System.String.Empty;
 
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			baseDir = Application.persistentDataPath + "/save.data";
+			path = Application.persistentDataPath + "/save.data";
 		}
 		else
 		{
-			baseDir = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
+			path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
 		}
-		if(System.IO.File.Exists(baseDir)){
-			GameData.SaveData data = (SaveObject.LoadAES(baseDir,SAVEDATA_KEYWORD_2) as GameData.SaveData);
+		if(System.IO.File.Exists(path)){
+			GameData.SaveData data = (SaveObject.LoadAES(path,SAVEDATA_KEYWORD_2) as GameData.SaveData);
 			return data;
 		}
 		return null;

@@ -30,14 +30,14 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 	// リプレイデータのセーブ
 	public bool SaveReplay(string name)
 	{
-		string suffix = string.Empty;
+		string path = string.Empty;
 		if(Application.platform == RuntimePlatform.Android) {
-			suffix = Application.persistentDataPath + "/" + name;
+			path = Application.persistentDataPath + "/" + name;
 		}
 		else {
 			System.IO.Directory.CreateDirectory( Application.persistentDataPath +  "/BridavoTH01");
 			System.IO.Directory.CreateDirectory( Application.persistentDataPath +  "/BridavoTH01/Replay");
-			suffix = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
+			path = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
 		}
 		
 		// ゲームクリアしてたら
@@ -46,7 +46,7 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 		}
 		m_replayData.name = m_name;
 
-		m_replayData.Save(suffix);
+		m_replayData.Save(path);
 		return true;
 	}
 	
@@ -124,17 +124,17 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 	/// <param name="name">Name.</param>
 	public bool LoadReplay(string name)
 	{
-		string suffix = string.Empty;
+		string path = string.Empty;
 		if(Application.platform == RuntimePlatform.Android) {
-			suffix = Application.persistentDataPath + "/" + name;
+			path = Application.persistentDataPath + "/" + name;
 		}
 		else {
-			suffix = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
+			path = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
 		}
 		m_frameCursor = 0;
 		m_replayData = new ReplayData();
-		m_replayFilePath = suffix;	// パスを記録しておく
-		bool isLoaded = m_replayData.Load(suffix);
+		m_replayFilePath = path;	// パスを記録しておく
+		bool isLoaded = m_replayData.Load(path);
 		return isLoaded;
 	}
 	
@@ -155,14 +155,14 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 	/// <param name="name">Name.</param>
 	public void DeleteReplay(string name)
 	{
-		string suffix = string.Empty;
+		string path = string.Empty;
 		if(Application.platform == RuntimePlatform.Android) {
-			suffix = Application.persistentDataPath + "/" + name;
+			path = Application.persistentDataPath + "/" + name;
 		}
 		else {
-			suffix = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
+			path = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
 		}
-		File.Delete(suffix);
+		File.Delete(path);
 	}
 
 	/// <summary>
@@ -172,15 +172,15 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 	/// <param name="name">Name.</param>
 	public bool ReplayFileExists(string name)
 	{
-		string suffix = string.Empty;
+		string path = string.Empty;
 		if(Application.platform == RuntimePlatform.Android) {
-			suffix = Application.persistentDataPath + "/" + name;
+			path = Application.persistentDataPath + "/" + name;
 		}
 		else {
-			suffix = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
+			path = Application.persistentDataPath + "/BridavoTH01/Replay/" + name;
 		}
 
-		return File.Exists(suffix);
+		return File.Exists(path);
 	}
 
 	/// <summary>
