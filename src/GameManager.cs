@@ -931,8 +931,7 @@ public class GameManager : Singleton<GameManager>
 			path = Application.persistentDataPath + "/" + SAVE_DIRECTORY_NAME + "/save.data";
 		}
 		if(System.IO.File.Exists(path)){
-			GameData.SaveData data = (SaveObject.LoadAES(path,SAVEDATA_KEYWORD_2) as GameData.SaveData);
-			return data;
+			return (SaveObject.LoadAES(path,SAVEDATA_KEYWORD_2) as GameData.SaveData);
 		}
 		return null;
 	}
@@ -1001,8 +1000,7 @@ public class GameManager : Singleton<GameManager>
 				break;
 		}	
 		
-		string data = "\t" + num.ToString("00") + " / Name : " + name + " / Score : " + score.ToString("0000000000") + " / " + year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " / Player : " + selectPlayerName;
-		return data;
+		return "\t" + num.ToString("00") + " / Name : " + name + " / Score : " + score.ToString("0000000000") + " / " + year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " / Player : " + selectPlayerName;
 
 	}
 	private int m_replaySpeed = 1;

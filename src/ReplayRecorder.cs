@@ -134,8 +134,7 @@ public class ReplayRecorder : Singleton<ReplayRecorder>
 		m_frameCursor = 0;
 		m_replayData = new ReplayData();
 		m_replayFilePath = path;	// パスを記録しておく
-		bool isLoaded = m_replayData.Load(path);
-		return isLoaded;
+		return m_replayData.Load(path);
 	}
 	
 	/// <summary>

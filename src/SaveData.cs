@@ -100,9 +100,7 @@ public class SaveData
 
 		public bool GetFlag( StageStateFlags flags )
 		{
-			bool ret = false;
-			ret = ((m_stageFlags & flags) != 0) ? true : false;
-			return ret;
+			return ((m_stageFlags & flags) != 0) ? true : false;
 		}
 		/// <summary>
 		/// フラグのONのみ可能
