@@ -45,13 +45,13 @@ public class ByakurenBullet_No10 : Bullet {
 
         for (int i = 0; i < m_circleBulletCount; i++) {
             GameObject obj = Instantiate(m_bulletPrefab, transform.position, Quaternion.Euler(0, 0, m_rad * i)) as GameObject;
-            Bullet delta = obj.GetComponent<Bullet>();
+            Bullet bullet = obj.GetComponent<Bullet>();
 
             // Ring bullets do not move on their own; their positions are set every frame from this
             // bullet's center.
-            delta.speed = 0;
-            delta.shotAngle = m_rad * i;
-            m_bulletList.Add(delta);
+            bullet.speed = 0;
+            bullet.shotAngle = m_rad * i;
+            m_bulletList.Add(bullet);
         }
         m_rad = m_rad * Mathf.Deg2Rad;
 
@@ -66,11 +66,11 @@ public class ByakurenBullet_No10 : Bullet {
 
         for (int i = 0; i < m_bulletList.Count; i++) {
             if (m_bulletList[i] != null) {
-                Vector3 delta = m_bulletList[i].gameObject.transform.position;
-                delta.x = Mathf.Cos(m_rad * i + m_circleRotate) * m_scale + transform.position.x;
-                delta.y = Mathf.Sin(m_rad * i + m_circleRotate) * m_scale + transform.position.y;
+                Vector3 pos = m_bulletList[i].gameObject.transform.position;
+                pos.x = Mathf.Cos(m_rad * i + m_circleRotate) * m_scale + transform.position.x;
+                pos.y = Mathf.Sin(m_rad * i + m_circleRotate) * m_scale + transform.position.y;
 
-                m_bulletList[i].gameObject.transform.position = delta;
+                m_bulletList[i].gameObject.transform.position = pos;
             } else {
                 //nullが出たら数を増やす
                 checkCount++;

@@ -157,9 +157,9 @@ namespace PlayerBomb
             // kept.
             if (m_enemyMgr.enemyList.Count > 0)
             {
-                EnemyClass.EnemyBase maxEnemy = null;
+                EnemyClass.EnemyBase nearestEnemy = null;
                 // 9999 acts as infinity; enemies farther than that are never chosen.
-                float maxDist = 9999, dist = 0;
+                float nearestDist = 9999, dist = 0;
                 foreach (EnemyClass.EnemyBase e in m_enemyMgr.enemyList)
                 {
                     if (e != null)
@@ -170,21 +170,21 @@ namespace PlayerBomb
                             {
                                 dist = Mathf.Abs(Vector2.Distance(m_transform.position, e.position));
 
-                                if (dist < maxDist)
+                                if (dist < nearestDist)
                                 {
-                                    maxDist = dist;
-                                    maxEnemy = e;
+                                    nearestDist = dist;
+                                    nearestEnemy = e;
                                 }
                             }
                         }
                     }
                 }
 
-                if (maxEnemy != null)
+                if (nearestEnemy != null)
                 {
-                    if (maxEnemy.gameObject != null)
+                    if (nearestEnemy.gameObject != null)
                     {
-                        m_targetTrans = maxEnemy.gameObject.transform;
+                        m_targetTrans = nearestEnemy.gameObject.transform;
                     }
                 }
             }
