@@ -27,7 +27,7 @@ public class ByakurenBullet_No10 : Bullet {
     [SerializeField] private float m_maxScale = 4;
     [SerializeField] private float m_minScale = .5f;
 
-    private bool m_flag;
+    private bool m_shrinking;
 
     private float m_scale_speed;
 
@@ -85,7 +85,7 @@ public class ByakurenBullet_No10 : Bullet {
         m_circleObject.transform.localScale = new Vector3(m_scale, m_scale, 1);
         m_circleRotate += m_rotateSpeed * deltaTime;
 
-        if (!m_flag) {
+        if (!m_shrinking) {
             m_scale += m_scale_speed * deltaTime;
         } else {
             // Shrinking runs at half the growth rate. Growth is capped at m_maxScale. The minimum
@@ -95,9 +95,9 @@ public class ByakurenBullet_No10 : Bullet {
 
         if (m_scale >= m_maxScale) {
             m_scale = m_maxScale;
-            m_flag = true;
+            m_shrinking = true;
         } else if (m_scale <= m_minScale) {
-            if (m_flag) {
+            if (m_shrinking) {
                 m_scale = m_minScale;
             }
         }

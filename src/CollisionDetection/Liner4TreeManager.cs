@@ -119,11 +119,11 @@ namespace CollisionDetection
 			while(tree!=null){
                 // Pairs inside one cell: each object is paired with every object after it, so no
                 // pair is produced twice.
-                ObjectForTree<T> obj = tree.next;
-				while(obj!=null){
-                    CollisionPair<T> pair = new CollisionPair<T>(tree.obj, obj.obj);
+                ObjectForTree<T> other = tree.next;
+				while(other!=null){
+                    CollisionPair<T> pair = new CollisionPair<T>(tree.obj, other.obj);
                     this.m_collisionList.Add(pair);
-					obj = obj.next;
+					other = other.next;
 				}
                 // colStac holds every object of the ancestor cells, so each object is also paired
                 // with all larger-area objects that could contain it.
@@ -135,7 +135,7 @@ namespace CollisionDetection
 				tree = tree.next;
 			}
 
-			bool flag = false;
+			bool pushed = false;
             int nextObjectNum = 0;
 			for(int i=0; i<4; i++){
                 // In the linear quadtree the children of cell n are 4n+1 .. 4n+4.
@@ -144,21 +144,21 @@ namespace CollisionDetection
                 {
                     // This cell's objects are pushed onto the stack once, before the first child
                     // that exists, and are popped again after all children are done.
-                    if (!flag)
+                    if (!pushed)
                     {
-                        ObjectForTree<T> _t = m_cellArray[Elem].firstObject;
-                        while (_t != null)
+                        ObjectForTree<T> node = m_cellArray[Elem].firstObject;
+                        while (node != null)
                         {
-                            colStac.Add(_t.obj);
+                            colStac.Add(node.obj);
                             nextObjectNum++;
-                            _t = _t.next;
+                            node = node.next;
                         }
                     }
-                    flag = true;
+                    pushed = true;
                     this.GetCollisionList(Elem * 4 + 1 + i, colStac);
                 }
 			}
-            if (flag)
+            if (pushed)
             {
                 // Pops exactly what this call pushed, so the stack is restored for the parent's
                 // remaining siblings.
