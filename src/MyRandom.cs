@@ -76,7 +76,7 @@ public class MyRandom
   /// <returns>The float.</returns>
   public float GetFloat(){
 	  // Dividing by 32768 gives a value in [0, 1), never exactly 1.
-	  return GetInt() / (float)(LCRAND_MAX+1.0f);
+	  return GetInt() / (LCRAND_MAX+1.0f);
   }
 
   /// <summary>

@@ -62,7 +62,7 @@ public class ReflectionBullet : Bullet
 	{
 		m_reflectOneTime = false;
 
-		GameObject obj = (GameObject)Instantiate(m_reflectionBulletPrefab);
+		GameObject obj = Instantiate(m_reflectionBulletPrefab);
 		obj.transform.position = this.transform.position;
 		Bullet bullet = obj.GetComponent<Bullet>();
 		bullet.speed = speed;

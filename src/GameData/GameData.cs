@@ -53,7 +53,7 @@ namespace GameData{
 					m_flags |= RankingDataFlags.IsClear;
 				}
 				else {
-					m_flags &= (RankingDataFlags)~RankingDataFlags.IsClear;
+					m_flags &= ~RankingDataFlags.IsClear;
 				}
 			}
 		}

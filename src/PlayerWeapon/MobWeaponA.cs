@@ -208,7 +208,7 @@ namespace PlayerWeapon
                     {
                         // Two bullets fire straight up (90 degrees), 0.08 either side of the ship
                         // and 0.07 above it.
-                        Vector2 p = (Vector2)m_playerTrans.position;
+                        Vector2 p = m_playerTrans.position;
                         GameObject go = null;
                         Bullet bu = null;
 

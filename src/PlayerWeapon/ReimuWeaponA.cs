@@ -202,7 +202,7 @@ namespace PlayerWeapon
                     if (m_input.GetButton1() || Singleton<GameManager>.Instance.autoShot)
                     {
                         // A pair of upward bullets is fired at ±0.08 on x and 0.07 above the ship.
-                        Vector2 p = (Vector2)m_playerTrans.position;
+                        Vector2 p = m_playerTrans.position;
                         GameObject go = null;
                         Bullet bu = null;
 
