@@ -414,11 +414,11 @@ public class Talk : SingletonMonoBehaviourEx<Talk>
     /// 引数がTRUEなら会話イベントを表示
     /// 引数がFALSEなら会話イベントを非表示
     /// </summary>
-	public void SetActive(bool flag)
+	public void SetActive(bool show)
     {
-        m_talkObject.SetActive(flag);
-        m_talkImageObject.SetActive(flag);
-        if (!flag)
+        m_talkObject.SetActive(show);
+        m_talkImageObject.SetActive(show);
+        if (!show)
         {
             // Clears any forced press so the next talk does not skip its first line.
             MyInput.Instance.Button1 = false;

@@ -26,16 +26,16 @@ namespace Manager
             get { return m_isPose; }
         }
 
-        public void Pose(bool flag)
+        public void Pose(bool pause)
         {
             // Repeated pause requests do nothing, so the saved scale is never overwritten with 0.
-            if (!m_isPose && flag)
+            if (!m_isPose && pause)
             {
                 m_isPose = true;
                 m_timeScaleBackup = timeScale;
                 timeScale = 0.0f;
             }
-            else if (m_isPose && !flag)
+            else if (m_isPose && !pause)
             {
                 // Unpausing always restores the saved scale and then resets the saved value to 1.
                 m_isPose = false;
