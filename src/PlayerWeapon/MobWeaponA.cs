@@ -208,17 +208,17 @@ namespace PlayerWeapon
                     {
                         // Two bullets fire straight up (90 degrees), 0.08 either side of the ship
                         // and 0.07 above it.
-                        Vector2 p = m_playerTrans.position;
+                        Vector2 playerPos = m_playerTrans.position;
                         GameObject go = null;
                         Bullet bu = null;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + 0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + 0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;
                         bu.attack = m_mainAttack;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + -0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + -0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;

@@ -202,17 +202,17 @@ namespace PlayerWeapon
                     if (m_input.GetButton1() || Singleton<GameManager>.Instance.autoShot)
                     {
                         // A pair of upward bullets is fired at ±0.08 on x and 0.07 above the ship.
-                        Vector2 p = m_playerTrans.position;
+                        Vector2 playerPos = m_playerTrans.position;
                         GameObject go = null;
                         Bullet bu = null;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + 0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + 0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;
                         bu.attack = m_mainAttack;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + -0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + -0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;
