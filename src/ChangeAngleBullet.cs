@@ -24,9 +24,9 @@ public class ChangeAngleBullet : Bullet {
     protected override void Awake() {
         base.Awake();
         // Throws if no object has the target tag when this bullet wakes.
-        GameObject obj = GameObject.FindWithTag(m_targetTag);
+        GameObject target = GameObject.FindWithTag(m_targetTag);
 
-        m_targetTrans = obj.GetComponent<Transform>();
+        m_targetTrans = target.GetComponent<Transform>();
         StartCoroutine("ChangeAngle");
     }
 

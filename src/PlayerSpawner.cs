@@ -37,31 +37,31 @@ public class PlayerSpawner : MonoBehaviourEx {
 
 		ConfigData.CharactorParameter param;
 
-		GameObject obj = null;
+		GameObject playerObj = null;
 		switch( GameManager.Instance.charactor )
 		{
 			case GameManager.Charactor.Reimu:			//霊夢
-				obj = Instantiate(m_ReimuPrefab, this.transform.position, Quaternion.identity) as GameObject;
+				playerObj = Instantiate(m_ReimuPrefab, this.transform.position, Quaternion.identity) as GameObject;
 				param = gameMgr.configData.reimu;
 				break;
 			case GameManager.Charactor.Marisa:			//魔理沙
-				obj = Instantiate(m_MarisaPrefab, this.transform.position, Quaternion.identity) as GameObject;
+				playerObj = Instantiate(m_MarisaPrefab, this.transform.position, Quaternion.identity) as GameObject;
 				param = gameMgr.configData.marisa;
 				break;
 			case GameManager.Charactor.Satori:			//さとり
-				obj = Instantiate(m_SatoriPrefab, this.transform.position, Quaternion.identity) as GameObject;
+				playerObj = Instantiate(m_SatoriPrefab, this.transform.position, Quaternion.identity) as GameObject;
 				param = gameMgr.configData.satori;
 				break;
 			// Tama uses Reimu's speed settings.
 			default:									//たま
-				obj = Instantiate(m_TamaPrefab, this.transform.position, Quaternion.identity) as GameObject;
+				playerObj = Instantiate(m_TamaPrefab, this.transform.position, Quaternion.identity) as GameObject;
 				param = gameMgr.configData.reimu;
 				break;
 		}
 
-		gameMgr.player = obj.GetComponent<PlayerController>();
-		gameMgr.playerObj = obj;
-		gameMgr.playerTransform = obj.GetComponent<Transform>();
+		gameMgr.player = playerObj.GetComponent<PlayerController>();
+		gameMgr.playerObj = playerObj;
+		gameMgr.playerTransform = playerObj.GetComponent<Transform>();
 
 		//プレイヤーのデータを初期化
 		//練習モードかどうか

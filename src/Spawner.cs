@@ -64,7 +64,7 @@ public class Spawner : MonoBehaviourEx
                     pos.y += m_rand.GetFloat(-m_random_range.y, m_random_range.y);
                 }
 
-                GameObject obj = Instantiate(m_prefabs[m_count], pos, Quaternion.identity) as GameObject;
+                GameObject spawned = Instantiate(m_prefabs[m_count], pos, Quaternion.identity) as GameObject;
 
                 ++m_count;
 
@@ -78,7 +78,7 @@ public class Spawner : MonoBehaviourEx
                 if (m_isBoss)
                 {
                     m_gameMgr.bossFlag = true;
-                    m_gameMgr.nowBoss = obj.GetComponent<Boss>();
+                    m_gameMgr.nowBoss = spawned.GetComponent<Boss>();
                     // A boss clears the bullets on screen and makes shot objects drop their
                     // tracking.
                     m_gameMgr.bulletDestroyFlag = true;
