@@ -309,7 +309,7 @@ public class PlayerController : MonoBehaviourEx
         Vector3 pos = m_transform.position;
         m_dir = Vector2.zero;
         float spd = m_speed;
-        float dir = 1.0f;
+        float ratio = 1.0f;
 
         if (GetFlags(PlayerFlags.IsSlow))
         {
@@ -346,10 +346,10 @@ public class PlayerController : MonoBehaviourEx
         if (m_dir.x != 0.0f && m_dir.y != 0.0f)
         {
             // About 1/√2, so diagonal speed is close to straight speed: 0.71 × √2 ≈ 1.004.
-            dir = 0.71f;
+            ratio = 0.71f;
         }
 
-        float add = dir * spd * deltaTime;
+        float add = ratio * spd * deltaTime;
         pos.x += m_dir.x * add;
         pos.y += m_dir.y * add;
 
@@ -640,16 +640,16 @@ public class PlayerController : MonoBehaviourEx
 
             //※※※　基本的に残機が尽きるとこのDeathは処理されなくなるので、ゲームオーバー時に必要な処理はしない　※※※
             //被弾したらパワーが1段階下にさがる
-            float value = m_weapon.shotPower;
-            value -= 1.0f;
+            float power = m_weapon.shotPower;
+            power -= 1.0f;
             // One level is lost and the fraction dropped: 3.5 becomes 2, 1.2 becomes 0. A result
             // below 0 becomes 1.
-            value = (int)value;
-            if (value < 0)
+            power = (int)power;
+            if (power < 0)
             {
-                value = 1.0f;
+                power = 1.0f;
             }
-            m_weapon.SetShotPower(value);
+            m_weapon.SetShotPower(power);
 
             m_gameMgr.bulletDestroyFlag = true;
 
