@@ -38,7 +38,7 @@ namespace PlayerBomb {
         //===============
         protected override void Awake() {
             base.Awake();
-            // m_timeDiv is computed but not read in the shown code.
+            // m_timeDiv is computed but never read.
             m_timeDiv = m_lifeTime / 2;
 
             m_scale = m_transform.localScale;

@@ -24,7 +24,7 @@ namespace PlayerBomb
             base.BulletUpdate(deltaTime);
 
             m_count += deltaTime;
-            // m_count is accumulated but not read in the shown code.
+            // m_count is accumulated but never read.
             RangeCheck(m_transform.position);
         }
 
