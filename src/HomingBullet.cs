@@ -30,7 +30,7 @@ public class HomingBullet : Bullet {
 
     private void SearchEnemy() {
         if (m_enemyMgr.enemyList.Count > 0) {
-            EnemyBase enemy_ = null;
+            EnemyBase nearestEnemy = null;
 
             float nearest = 9999f;
             float distance = 0f;
@@ -41,14 +41,14 @@ public class HomingBullet : Bullet {
                         distance = Mathf.Abs(Vector2.Distance(m_transform.position, enemy.position));
                         if (distance < nearest) {
                             nearest = distance;
-                            enemy_ = enemy;
+                            nearestEnemy = enemy;
                         }
                     }
                 }
             }
 
-            if (enemy_ != null && enemy_.gameObject != null) {
-                m_target = enemy_.gameObject.transform;
+            if (nearestEnemy != null && nearestEnemy.gameObject != null) {
+                m_target = nearestEnemy.gameObject.transform;
             }
         } else { 
             m_target = null;
