@@ -18,11 +18,11 @@ public class LaserBullet : Bullet
         if(m_shotParentTrans != null)
         {
             //移動にキャラ座標をそろえているだけ。
-            Vector3 sizePos = m_transform.position;
+            Vector3 pos = m_transform.position;
             // Locks the bullet's x to the transform it was fired from, so the beam follows its pod
             // sideways. With no parent set, it moves as a plain bullet.
-            sizePos.x = m_shotParentTrans.position.x;
-            m_transform.position = sizePos;
+            pos.x = m_shotParentTrans.position.x;
+            m_transform.position = pos;
         }
     }
 }

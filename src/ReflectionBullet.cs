@@ -67,20 +67,20 @@ public class ReflectionBullet : Bullet
 		Bullet bullet = obj.GetComponent<Bullet>();
 		bullet.speed = speed;
 		// Mirrors the direction on each enabled axis whose bound was crossed.
-		Vector2 pos = this.direction; 
+		Vector2 dir = this.direction; 
 
 		if (m_reflectionX && Mathf.Abs(m_transform.position.x) > m_reflectionRange.x)
 		{
-			pos.x *= -1;
+			dir.x *= -1;
 		
 		}
 
 		if (m_reflectionY && Mathf.Abs(m_transform.position.y) > m_reflectionRange.y)
 		{
-			pos.y *= -1;
+			dir.y *= -1;
 		}
 
 		// The copy gets only speed and angle; attack and other settings come from the prefab.
-		bullet.shotAngle = (Mathf.Atan2(pos.y, pos.x) * Mathf.Rad2Deg);
+		bullet.shotAngle = (Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg);
 	}
 }
