@@ -32,15 +32,13 @@ public class EnemyManager : Singleton<EnemyManager>
 	public EnemyClass.EnemyBase FindWithTag(string tag)
 	{
 		// Returns the first registered enemy with the tag, or null if none matches.
-		EnemyClass.EnemyBase result = m_enemyList.Find (enemy => {
+		return m_enemyList.Find (enemy => {
 			if(enemy.gameObject.tag == tag)
 			{
 				return true;
             }
             return false;
 		});
-
-		return result;
 	}
 
 	// 敵リストを返す
