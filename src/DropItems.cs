@@ -22,13 +22,13 @@ public class DropItems : MonoBehaviourEx {
 	private float m_range = 0.5f;
 
 	void Awake() {
-		int numIndex = 0;
+		int difficultyIndex = 0;
 		// エキストラの時は３をラナティックと同じ
 		if (Singleton<GameManager>.Instance.difficulty == GameManager.DifficultyMode.Extra) {
-			numIndex = 3;
+			difficultyIndex = 3;
 		}
 		else {
-			numIndex = (int)Singleton<GameManager>.Instance.difficulty;
+			difficultyIndex = (int)Singleton<GameManager>.Instance.difficulty;
 		}
 
 		for (int i = 0; i < m_items.Length; ++i) {
@@ -36,7 +36,7 @@ public class DropItems : MonoBehaviourEx {
 			// Reseeded per item so each item list gets its own sequence; equal offsets give
 			// identical scatter patterns.
 			m_random.seed = Singleton<GameManager>.Instance.randomSeed + (int)instance.frameCount + m_items[i].m_seedOffset;
-			int loopCount = m_items[i].m_count[numIndex];
+			int loopCount = m_items[i].m_count[difficultyIndex];
 
 			for(int j = 0; j < loopCount; ++j) {
 				var pos = Vector3.zero;

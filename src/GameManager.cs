@@ -978,10 +978,10 @@ public class GameManager : Singleton<GameManager>
 	}
 
 	/// <summary>
-	/// Koisi and Unknown both print as "Unknown". Example: num 3, score 12345 and month 5 give
+	/// Koisi and Unknown both print as "Unknown". Example: rank 3, score 12345 and month 5 give
 	/// "\t03 / Name : ... / Score : 0000012345 / ..." with the month written as "05".
 	/// </summary>
-	public static string MakeRankText(int num,string name,int score,int year,int month,int day,Charactor chara)
+	public static string MakeRankText(int rank,string name,int score,int year,int month,int day,Charactor chara)
 	{
 		string selectPlayerName = "Reimu";
 		switch(chara)
@@ -1000,7 +1000,7 @@ public class GameManager : Singleton<GameManager>
 				break;
 		}	
 		
-		return "\t" + num.ToString("00") + " / Name : " + name + " / Score : " + score.ToString("0000000000") + " / " + year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " / Player : " + selectPlayerName;
+		return "\t" + rank.ToString("00") + " / Name : " + name + " / Score : " + score.ToString("0000000000") + " / " + year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " / Player : " + selectPlayerName;
 
 	}
 	private int m_replaySpeed = 1;
