@@ -302,8 +302,8 @@ namespace PlayerWeapon
         /// <summary>
         /// 通常時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateNormalMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateNormalMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -316,7 +316,7 @@ namespace PlayerWeapon
 
             // Each target line below is x += (target - x) * delta, which is exponential easing
             // toward a fixed local offset.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {
@@ -372,8 +372,8 @@ namespace PlayerWeapon
         /// <summary>
         /// Slow時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateSlowMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateSlowMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -386,7 +386,7 @@ namespace PlayerWeapon
 
             // Uses the same easing as normal mode, so switching modes glides the units between the
             // two layouts instead of jumping.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {

@@ -295,8 +295,8 @@ namespace PlayerWeapon
         /// <summary>
         /// 通常時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateNormalMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateNormalMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -309,7 +309,7 @@ namespace PlayerWeapon
 
             // Every target line is x += (target - x) * delta, which eases exponentially toward a
             // fixed local offset.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {
@@ -364,8 +364,8 @@ namespace PlayerWeapon
         /// <summary>
         /// Slow時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateSlowMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateSlowMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -378,7 +378,7 @@ namespace PlayerWeapon
 
             // The same easing as normal mode lets the units glide between the two formations when
             // the mode changes.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {
