@@ -18,7 +18,7 @@ public class PlayerController : MonoBehaviourEx
     private Vector2 m_startPos;
 
     private Vector2 m_dir;
-    private Vector2 m_sub = new Vector2(0.0f, 0.0f);
+    private Vector2 m_lastTouchPos = new Vector2(0.0f, 0.0f);
     private Vector2 m_damagePosition = new Vector2(0.0f, 0.0f);
 
     [SerializeField]
@@ -264,7 +264,7 @@ public class PlayerController : MonoBehaviourEx
             {
                 // Resets the last touch delta so the next touch starts from zero instead of
                 // jumping by the old offset.
-                m_sub.Set(0f, 0f);
+                m_lastTouchPos.Set(0f, 0f);
 
                 InputMove(deltaTime);
             }
@@ -366,11 +366,11 @@ public class PlayerController : MonoBehaviourEx
     {
         Vector3 pos = m_transform.position;
 
-        float subX = touchPos.x - m_sub.x;
-        float subY = touchPos.y - m_sub.y;
+        float subX = touchPos.x - m_lastTouchPos.x;
+        float subY = touchPos.y - m_lastTouchPos.y;
 
-        m_sub.x = touchPos.x;
-        m_sub.y = touchPos.y;
+        m_lastTouchPos.x = touchPos.x;
+        m_lastTouchPos.y = touchPos.y;
 
         pos.x += subX;
         pos.y += subY;
@@ -620,7 +620,7 @@ public class PlayerController : MonoBehaviourEx
     {
         if (GetFlags(PlayerFlags.Damage))
         {
-            m_sub.Set(0.0f, 0.0f);
+            m_lastTouchPos.Set(0.0f, 0.0f);
 
             m_life -= 1;
 
