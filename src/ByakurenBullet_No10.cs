@@ -27,7 +27,7 @@ public class ByakurenBullet_No10 : Bullet {
     [SerializeField] private float m_maxScale = 4;
     [SerializeField] private float m_minScale = .5f;
 
-    private bool m_flag;
+    private bool m_shrinking;
 
     private float m_scale_speed;
 
@@ -45,13 +45,13 @@ public class ByakurenBullet_No10 : Bullet {
 
         for (int i = 0; i < m_circleBulletCount; i++) {
             GameObject obj = Instantiate(m_bulletPrefab, transform.position, Quaternion.Euler(0, 0, m_rad * i)) as GameObject;
-            Bullet delta = obj.GetComponent<Bullet>();
+            Bullet bullet = obj.GetComponent<Bullet>();
 
             // Ring bullets do not move on their own; their positions are set every frame from this
             // bullet's center.
-            delta.speed = 0;
-            delta.shotAngle = m_rad * i;
-            m_bulletList.Add(delta);
+            bullet.speed = 0;
+            bullet.shotAngle = m_rad * i;
+            m_bulletList.Add(bullet);
         }
         m_rad = m_rad * Mathf.Deg2Rad;
 
@@ -66,11 +66,11 @@ public class ByakurenBullet_No10 : Bullet {
 
         for (int i = 0; i < m_bulletList.Count; i++) {
             if (m_bulletList[i] != null) {
-                Vector3 delta = m_bulletList[i].gameObject.transform.position;
-                delta.x = Mathf.Cos(m_rad * i + m_circleRotate) * m_scale + transform.position.x;
-                delta.y = Mathf.Sin(m_rad * i + m_circleRotate) * m_scale + transform.position.y;
+                Vector3 pos = m_bulletList[i].gameObject.transform.position;
+                pos.x = Mathf.Cos(m_rad * i + m_circleRotate) * m_scale + transform.position.x;
+                pos.y = Mathf.Sin(m_rad * i + m_circleRotate) * m_scale + transform.position.y;
 
-                m_bulletList[i].gameObject.transform.position = delta;
+                m_bulletList[i].gameObject.transform.position = pos;
             } else {
                 //nullが出たら数を増やす
                 checkCount++;
@@ -85,7 +85,7 @@ public class ByakurenBullet_No10 : Bullet {
         m_circleObject.transform.localScale = new Vector3(m_scale, m_scale, 1);
         m_circleRotate += m_rotateSpeed * deltaTime;
 
-        if (!m_flag) {
+        if (!m_shrinking) {
             m_scale += m_scale_speed * deltaTime;
         } else {
             // Shrinking runs at half the growth rate. Growth is capped at m_maxScale. The minimum
@@ -95,9 +95,9 @@ public class ByakurenBullet_No10 : Bullet {
 
         if (m_scale >= m_maxScale) {
             m_scale = m_maxScale;
-            m_flag = true;
+            m_shrinking = true;
         } else if (m_scale <= m_minScale) {
-            if (m_flag) {
+            if (m_shrinking) {
                 m_scale = m_minScale;
             }
         }

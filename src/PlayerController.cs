@@ -18,7 +18,7 @@ public class PlayerController : MonoBehaviourEx
     private Vector2 m_startPos;
 
     private Vector2 m_dir;
-    private Vector2 m_sub = new Vector2(0.0f, 0.0f);
+    private Vector2 m_lastTouchPos = new Vector2(0.0f, 0.0f);
     private Vector2 m_damagePosition = new Vector2(0.0f, 0.0f);
 
     [SerializeField]
@@ -264,7 +264,7 @@ public class PlayerController : MonoBehaviourEx
             {
                 // Resets the last touch delta so the next touch starts from zero instead of
                 // jumping by the old offset.
-                m_sub.Set(0f, 0f);
+                m_lastTouchPos.Set(0f, 0f);
 
                 InputMove(deltaTime);
             }
@@ -309,7 +309,7 @@ public class PlayerController : MonoBehaviourEx
         Vector3 pos = m_transform.position;
         m_dir = Vector2.zero;
         float spd = m_speed;
-        float dir = 1.0f;
+        float ratio = 1.0f;
 
         if (GetFlags(PlayerFlags.IsSlow))
         {
@@ -346,10 +346,10 @@ public class PlayerController : MonoBehaviourEx
         if (m_dir.x != 0.0f && m_dir.y != 0.0f)
         {
             // About 1/√2, so diagonal speed is close to straight speed: 0.71 × √2 ≈ 1.004.
-            dir = 0.71f;
+            ratio = 0.71f;
         }
 
-        float add = dir * spd * deltaTime;
+        float add = ratio * spd * deltaTime;
         pos.x += m_dir.x * add;
         pos.y += m_dir.y * add;
 
@@ -366,11 +366,11 @@ public class PlayerController : MonoBehaviourEx
     {
         Vector3 pos = m_transform.position;
 
-        float subX = touchPos.x - m_sub.x;
-        float subY = touchPos.y - m_sub.y;
+        float subX = touchPos.x - m_lastTouchPos.x;
+        float subY = touchPos.y - m_lastTouchPos.y;
 
-        m_sub.x = touchPos.x;
-        m_sub.y = touchPos.y;
+        m_lastTouchPos.x = touchPos.x;
+        m_lastTouchPos.y = touchPos.y;
 
         pos.x += subX;
         pos.y += subY;
@@ -620,7 +620,7 @@ public class PlayerController : MonoBehaviourEx
     {
         if (GetFlags(PlayerFlags.Damage))
         {
-            m_sub.Set(0.0f, 0.0f);
+            m_lastTouchPos.Set(0.0f, 0.0f);
 
             m_life -= 1;
 
@@ -640,16 +640,16 @@ public class PlayerController : MonoBehaviourEx
 
             //※※※　基本的に残機が尽きるとこのDeathは処理されなくなるので、ゲームオーバー時に必要な処理はしない　※※※
             //被弾したらパワーが1段階下にさがる
-            float value = m_weapon.shotPower;
-            value -= 1.0f;
+            float power = m_weapon.shotPower;
+            power -= 1.0f;
             // One level is lost and the fraction dropped: 3.5 becomes 2, 1.2 becomes 0. A result
             // below 0 becomes 1.
-            value = (int)value;
-            if (value < 0)
+            power = (int)power;
+            if (power < 0)
             {
-                value = 1.0f;
+                power = 1.0f;
             }
-            m_weapon.SetShotPower(value);
+            m_weapon.SetShotPower(power);
 
             m_gameMgr.bulletDestroyFlag = true;
 

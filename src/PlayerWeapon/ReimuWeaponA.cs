@@ -202,17 +202,17 @@ namespace PlayerWeapon
                     if (m_input.GetButton1() || Singleton<GameManager>.Instance.autoShot)
                     {
                         // A pair of upward bullets is fired at ±0.08 on x and 0.07 above the ship.
-                        Vector2 p = (Vector2)m_playerTrans.position;
+                        Vector2 playerPos = m_playerTrans.position;
                         GameObject go = null;
                         Bullet bu = null;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + 0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + 0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;
                         bu.attack = m_mainAttack;
 
-                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(p.x + -0.08f,p.y + 0.07f), Quaternion.identity);
+                        go = (GameObject)Instantiate(m_mainBulletPrefab, new Vector2(playerPos.x + -0.08f,playerPos.y + 0.07f), Quaternion.identity);
                         bu = go.GetComponent<Bullet>();
                         bu.speed = 12;
                         bu.shotAngle = 90;
@@ -295,8 +295,8 @@ namespace PlayerWeapon
         /// <summary>
         /// 通常時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateNormalMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateNormalMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -309,7 +309,7 @@ namespace PlayerWeapon
 
             // Every target line is x += (target - x) * delta, which eases exponentially toward a
             // fixed local offset.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {
@@ -364,8 +364,8 @@ namespace PlayerWeapon
         /// <summary>
         /// Slow時の召喚機の動き
         /// </summary>
-        /// <param name="deltaTIme">Delta time.</param>
-        private void UpdateSlowMove(float deltaTIme)
+        /// <param name="deltaTime">Delta time.</param>
+        private void UpdateSlowMove(float deltaTime)
         {
             // Updateの初めに更新
 
@@ -378,7 +378,7 @@ namespace PlayerWeapon
 
             // The same easing as normal mode lets the units glide between the two formations when
             // the mode changes.
-            float delta = deltaTIme * m_friction;
+            float delta = deltaTime * m_friction;
 
             switch ((int)m_power)
             {
