@@ -27,7 +27,7 @@ namespace PlayerBomb {
         //===============
         protected override void Awake() {
             base.Awake();
-            m_transform = base.transform;
+            m_transform = transform;
             // m_scale.y and z keep their prefab values; only the width animates.
             m_scale = m_transform.localScale;
             m_timeDiv = m_lifeTime / 2;

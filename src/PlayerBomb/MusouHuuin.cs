@@ -50,7 +50,7 @@ namespace PlayerBomb
         protected override void Awake()
         {
             base.Awake();
-            m_transform = base.transform;
+            m_transform = transform;
             m_timeDiv = m_lifeTime / 2;
             m_transform.position += m_posOffset;
             m_firstPosition = m_transform.position;

@@ -81,7 +81,7 @@ namespace Shot
 							m_triggerEnable = false;
 							// The trigger is disabled before the object is destroyed, so it does
 							// no more work this frame.
-							MonoBehaviourEx.DestroyEx(base.gameObject);
+							MonoBehaviourEx.DestroyEx(gameObject);
 						}
 						else if (m_oneShot[m_difficulty])
 						{

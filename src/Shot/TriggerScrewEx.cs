@@ -27,7 +27,7 @@ namespace Shot
 				// With auto destroy on, reaching either limit removes the emitter.
 				if (m_autoDestroy)
 				{
-					MonoBehaviourEx.DestroyEx(base.gameObject);
+					MonoBehaviourEx.DestroyEx(gameObject);
 				}
 			}
 			else if (m_screwR < m_minRad[m_difficulty])
@@ -35,7 +35,7 @@ namespace Shot
 				m_screwR = m_minRad[m_difficulty];
 				if (m_autoDestroy)
 				{
-					MonoBehaviourEx.DestroyEx(base.gameObject);
+					MonoBehaviourEx.DestroyEx(gameObject);
 				}
 			}
 		}
